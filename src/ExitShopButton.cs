@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class ExitShopButton : MenuButton
+{
+    protected override void onClick()
+    {
+        m_manager.exitInGameShop();
+    }
+}

@@ -1,0 +1,54 @@
+using UnityEngine;
+using NordeVex.Encryption;
+
+public class MovementZone : Zone
+{
+    private float old_y_offset;
+
+    public MovementZone(GameManager manager) : base(manager)
+    {
+
+    }
+
+    public override GameObject spawnMapElement(int spawn_count, ref float y_offset, ref ProtectedInt scarab_countdown)
+    {
+        GameObject map_element;
+
+        if (spawn_count > 0 && spawn_count % 2 == 1)
+        {
+            old_y_offset = y_offset;
+
+            if (spawn_count % 3 == 0)
+            {
+                map_element = m_manager.m_horizontal_platform_pool.getObject();
+                PoolableMapObjectController horizontal_controller = map_element.GetComponent<PoolableMapObjectController>();
+                horizontal_controller.setMoving(true);
+                horizontal_controller.generate(spawn_count, y_offset);
+            }
+            else
+            {
+                map_element = base.spawnMapElement(spawn_count, ref y_offset, ref scarab_countdown);
+            }
+        }
+        else
+        {
+            if (spawn_count % 3 == 0)
+            {
+                y_offset = old_y_offset;
+                map_element = m_manager.m_crushing_platform_pool.getObject();
+            }
+            else
+            {
+                map_element = m_manager.m_platform_pool.getObject();
+            }
+
+            attachScarab(map_element, ref scarab_countdown);
+
+            PoolableMapObjectController controller = map_element.GetComponent<PoolableMapObjectController>();
+            controller.setMoving(false);
+            controller.generate(spawn_count, y_offset);
+        }
+      
+        return map_element;
+    }
+}

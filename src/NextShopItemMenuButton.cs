@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class NextShopItemMenuButton : MenuButton
+{
+    protected override void onClick()
+    {
+        
+    }
+}

@@ -1,0 +1,59 @@
+using NordeVex.Ads.Settings;
+
+namespace NordeVex.Ads
+{
+    public sealed class BannerSettings : IAdmobSettings, IIAdsSettings
+    {
+        public BannerSettings()
+        {
+
+        }
+
+        #region IAdmobSettings implementation
+
+        public bool HasAdmobSupport
+        {
+            get
+            {
+                return AdmobID != null;
+            }
+        }
+
+        public string AdmobID
+        {
+            get
+            {
+                return AdmobAndroidID;
+            }
+        }
+
+        public string AdmobAndroidID
+        {
+            get;
+            set;
+        }
+
+        public string AdmobIOSID
+        {
+            get;
+            set;
+        }
+
+        #endregion
+
+        #region IIAdSettings implementation
+
+        public bool HasAppleSupport
+        {
+            get
+            {
+                return false;
+            }
+            set
+            {
+            }
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class PreviousShopItemButton : MenuButton
+{
+    protected override void onClick()
+    {
+
+    }
+}

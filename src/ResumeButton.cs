@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class ResumeButton : MenuButton
+{
+    protected override void onClick()
+    {
+        m_manager.resumeGame();
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class ShopButton : MenuButton
+{
+    protected override void onClick()
+    {
+        m_manager.showInGameShop();
+    }
+}

@@ -1,0 +1,47 @@
+using UnityEngine;
+using NordeVex.Encryption;
+
+public class ShrinkingZone : Zone
+{
+    public bool m_reduce_next_platform;
+
+    public ShrinkingZone(GameManager manager) : base(manager)
+    {
+
+    }
+
+    public override GameObject spawnMapElement(int spawn_count, ref float y_offset, ref ProtectedInt scarab_countdown)
+    {
+        m_reduce_next_platform = false;
+
+        GameObject map_element;
+
+        if (spawn_count > 0 && spawn_count % 2 == 1)
+        {
+            map_element = base.spawnMapElement(spawn_count, ref y_offset, ref scarab_countdown);
+        }
+        else
+        {
+            if (Random.value > 0.5f)
+            {
+                map_element = m_manager.m_shrinking_platform_pool.getObject();
+                m_reduce_next_platform = true;             
+            }
+            else
+            {
+                map_element = m_manager.m_platform_pool.getObject();    
+            }
+            attachScarab(map_element, ref scarab_countdown);
+
+            PoolableMapObjectController controller = map_element.GetComponent<PoolableMapObjectController>();
+            controller.setMoving(false);
+            controller.generate(spawn_count, y_offset);
+
+            if(m_reduce_next_platform)
+            {
+                y_offset-=0.6f;
+            }
+        }
+        return map_element;
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class SoundButton : MenuButton
+{
+    protected override void onClick()
+    {
+
+    }
+}

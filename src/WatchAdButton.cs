@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class WatchAdButton : MenuButton
+{
+    protected override void onClick()
+    {
+        
+    }
+}
