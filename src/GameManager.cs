@@ -2,7 +2,6 @@ using System.Collections;
 using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.UI;
-using NordeVex.Audio;
 using NordeVex.Ads.Util;
 using NordeVex.Ads;
 using NordeVex.Encryption;
@@ -291,7 +290,7 @@ public class GameManager : GameControllerBase
 	
 	void Update()
 	{
-		if (m_game_state == GameState.TITLE)
+		if (m_game_state == GameStateListener.GameState.TITLESCREEN)
 		{
 			titleScreenEvent();
 		}
@@ -598,7 +597,7 @@ public class GameManager : GameControllerBase
 			m_banner.show();
 		}
 		
-		if (m_game_state == GameState.PAUSED) {
+		if (m_game_state == GameStateListener.GameState.PAUSED) {
 			if (outcome != RewardInterstitialOutcome.SKIPPED) {
                 m_no_thanks_button.interactable = false;
 				resumedEvent();

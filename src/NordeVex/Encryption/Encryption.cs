@@ -9,8 +9,8 @@ using UnityEngine;
 namespace NordeVex.Encryption {
     public class Encryption {
 		// Base64 Encoded
-		private static string ENC_KEY = "YOUR_BASE64_ENCRYPTION_KEY";
-		private static string ENC_IV = "YOUR_BASE64_ENCRYPTION_IV";
+		private static string ENC_KEY = "4hfLj9VsbFCgq6LBGvZokubwpOIZ7bGvSJsfDbXTiVM=";
+		private static string ENC_IV = "kMzlVIwSbLP4xGBbhm5yPQ==";
 
 		private static RijndaelManaged m_rij;
 		private static bool m_gen_get = false;

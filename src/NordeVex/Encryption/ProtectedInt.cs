@@ -536,7 +536,7 @@ namespace NordeVex.Encryption
 			return new ProtectedInt(val, default(int));
 		}
 		
-		public static explicit operator int(ProtectedInt val)
+		public static implicit operator int(ProtectedInt val)
 		{
 			return val.getValue();
 		}
