@@ -4,6 +4,6 @@ public class NextShopItemMenuButton : MenuButton
 {
     protected override void onClick()
     {
-        
+        m_manager.GetComponent<InGameShopManager>().nextItem();
     }
 }

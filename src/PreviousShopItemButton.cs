@@ -4,6 +4,6 @@ public class PreviousShopItemButton : MenuButton
 {
     protected override void onClick()
     {
-
+        m_manager.GetComponent<InGameShopManager>().previousItem();
     }
 }

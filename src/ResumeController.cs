@@ -1,6 +1,6 @@
 /*
  * On pause, tints the resume cost and locks or unlocks the resume button. It checks whether gems
- * alone, or gems plus one video reward, exceed the respawn cost.
+ * alone, or gems plus one video reward, cover the respawn cost.
  */
 using UnityEngine;
 
@@ -13,19 +13,18 @@ public class ResumeController : GameStateListener
 	public Color m_video_color;
 	public Color m_poor_color;
 
-	private void OnStart() {
+	private void Start() {
 		m_cost_display.setValue (GameManager.Instance.m_respawn_cost);
 	}
 
 	public override void OnGamePause() {
 		base.OnGamePause ();
 
-		// The comparisons are strict: with a cost of 10 and 10 gems, the player falls to the video
-		// branch.
-		if (GameManager.Instance.getGemCount () > GameManager.Instance.m_respawn_cost) {
+		// The comparisons match GameManager.resumeGame: exactly the cost in gems is enough to pay.
+		if (GameManager.Instance.getGemCount () >= GameManager.Instance.m_respawn_cost) {
 			m_cost_display.setColor(m_okay_color);
 			m_resume_button.setLocked(false);
-		} else if(GameManager.Instance.getGemCount () + GameManager.Instance.m_video_value > GameManager.Instance.m_respawn_cost) {
+		} else if(GameManager.Instance.getGemCount () + GameManager.Instance.m_video_value >= GameManager.Instance.m_respawn_cost) {
 			m_cost_display.setColor(m_video_color);
 			m_resume_button.setLocked(false);
 		} else {

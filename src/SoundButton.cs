@@ -4,6 +4,6 @@ public class SoundButton : MenuButton
 {
     protected override void onClick()
     {
-
+        m_manager.toggleSFX();
     }
 }

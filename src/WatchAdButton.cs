@@ -4,6 +4,6 @@ public class WatchAdButton : MenuButton
 {
     protected override void onClick()
     {
-        
+        m_manager.watchAdResumeGame();
     }
 }

@@ -63,11 +63,9 @@ public class EventHitBuilder
 		return this;
 	}
 
-	// src/ passes GameManager's gem count, a ProtectedInt (IConvertible, with no implicit
-	// conversion to long), so the value is taken as IConvertible.
-	public EventHitBuilder SetEventValue(IConvertible eventValue)
+	public EventHitBuilder SetEventValue(long eventValue)
 	{
-		value = eventValue.ToInt64(null);
+		value = eventValue;
 		return this;
 	}
 }
