@@ -16,6 +16,7 @@ public class RandomZone : Zone
         m_platform_pools.Add(manager.m_crushing_platform_pool);
         m_platform_pools.Add(manager.m_breaking_platform_pool);
         m_platform_pools.Add(manager.m_rotating_platform_pool);
+        m_platform_pools.Add(manager.m_tiered_platform_pool);
     }
 
     public override GameObject spawnMapElement(int spawn_count, ref float y_offset, ref ProtectedInt scarab_countdown)

@@ -1,5 +1,5 @@
 // Stand-in for the Google Play Games plug-in: PlayGamesPlatform.Activate makes it the active social
-// platform; sign-in succeeds at once; scores and achievement progress are kept in memory and printed
+// platform; sign-in succeeds on the next frame (the sign-in round trip); scores and achievement progress are kept in memory and printed
 // as "[social] ..."; the leaderboard UI prints the scores reported. Also the types that the
 // first-commit fragments in src/GooglePlayGames/ name (empty: nothing calls their members).
 using System;
@@ -39,13 +39,15 @@ namespace GooglePlayGames
 
 		public void Authenticate(ILocalUser user, Action<bool> callback)
 		{
-			if (!m_local_user.authenticated) {
-				m_local_user.authenticated = true;
-				Console.WriteLine("[social] signed in");
-			}
-			if (callback != null) {
-				callback(true);
-			}
+			PluginCallbackQueue.Post(() => {
+				if (!m_local_user.authenticated) {
+					m_local_user.authenticated = true;
+					Console.WriteLine("[social] signed in");
+				}
+				if (callback != null) {
+					callback(true);
+				}
+			});
 		}
 
 		public void ReportScore(long score, string board, Action<bool> callback)

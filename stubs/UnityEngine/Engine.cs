@@ -267,7 +267,10 @@ namespace UnityEngine
 			s_loading = true;
 			try { s_scenes[name](); }
 			finally { s_loading = false; }
-			foreach (GameObject go in s_objects.Skip(first).ToList())
+			List<GameObject> built = s_objects.Skip(first).ToList();
+			foreach (GameObject go in built)
+				foreach (Component c in go.m_components) Cloner.fillEmpty(c);
+			foreach (GameObject go in built)
 				if (!go.m_destroyed && go.activeInHierarchy) wakeIfActive(go);
 			Time.levelLoaded();
 			UnityHost.sceneLoaded(name);
@@ -317,6 +320,19 @@ namespace UnityEngine
 			}
 			foreach (Transform child in source.transform.m_children) cloneObject(child.gameObject, clone.transform, map);
 			return clone;
+		}
+
+		// As after Unity's deserialization: serialized arrays, lists and strings are never null.
+		internal static void fillEmpty(Component c)
+		{
+			for (Type t = c.GetType(); t != null && t != typeof(Component); t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (!serialized(f) || f.GetValue(c) != null) continue;
+					if (f.FieldType == typeof(string)) f.SetValue(c, "");
+					else if (f.FieldType.IsArray) f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+					else if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(f.FieldType));
+				}
 		}
 
 		static bool serialized(FieldInfo f)

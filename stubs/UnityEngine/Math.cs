@@ -181,8 +181,9 @@ namespace UnityEngine
 		static System.Random s_random = new System.Random();
 		public static void InitState(int seed) { s_random = new System.Random(seed); }
 		public static float value { get { return (float)s_random.NextDouble(); } }
-		// Float range: min inclusive, max inclusive; int range: max exclusive (min when max <= min).
+		// Float range: min and max inclusive. Int range: min inclusive, max exclusive; given the
+		// other way round, from min down to max exclusive.
 		public static float Range(float min, float max) { return min + (float)s_random.NextDouble() * (max - min); }
-		public static int Range(int min, int max) { return max <= min ? min : s_random.Next(min, max); }
+		public static int Range(int min, int max) { return max >= min ? (max == min ? min : s_random.Next(min, max)) : min - s_random.Next(0, min - max); }
 	}
 }
