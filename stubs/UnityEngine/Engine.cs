@@ -134,7 +134,7 @@ namespace UnityEngine
 					float until = Time.time + ((WaitForSeconds)y).m_seconds;
 					co.m_wait = () => Time.time >= until;
 				}
-				else if (y is WWW) co.m_wait = () => ((WWW)y).isDone;
+				else if (y is WWW) co.m_wait = () => ((WWW)y).finish();
 				else if (y is AsyncOperation) co.m_wait = () => ((AsyncOperation)y).isDone;
 				else if (y is Coroutine) co.m_wait = () => ((Coroutine)y).m_done;
 				else if (y is IEnumerator) { co.m_stack.Push((IEnumerator)y); continue; }

@@ -246,7 +246,9 @@ namespace UnityEngine
 		public void AddField(string name, int value) { AddField(name, value.ToString()); }
 	}
 
-	/// <summary>A web request that runs in the background; coroutines that yield it wait for its end.</summary>
+	/// <summary>A web request that runs in the background. A coroutine that yields it resumes on the
+	/// next frame with the answer there: the frame waits for it, so runs don't depend on the
+	/// network's speed.</summary>
 	public class WWW
 	{
 		static HttpClient s_client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
@@ -266,6 +268,7 @@ namespace UnityEngine
 		}
 
 		public bool isDone { get { return m_task.IsCompleted; } }
+		internal bool finish() { ((IAsyncResult)m_task).AsyncWaitHandle.WaitOne(); return true; }
 		public string error
 		{
 			get

@@ -1,0 +1,51 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using Xunit;
+
+// The end-to-end tests start the ad server on one port: no two runs at once.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Runs ./play as a user does, with an input script and its own save folder.</summary>
+public static class Play
+{
+	static readonly string Root = findRoot();
+
+	static string findRoot()
+	{
+		string dir = AppContext.BaseDirectory;
+		while (!File.Exists(Path.Combine(dir, "play"))) dir = Path.GetDirectoryName(dir);
+		return dir;
+	}
+
+	public static string NewDataFolder()
+	{
+		string dir = Path.Combine(Path.GetTempPath(), "bounce-test-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(dir);
+		return dir;
+	}
+
+	public static string Run(string script, string data = null, string args = "", bool online = true)
+	{
+		var start = new ProcessStartInfo(online ? Path.Combine(Root, "play") : "dotnet")
+		{
+			Arguments = online ? args : Path.Combine(Root, "example/bin/Debug/net10.0/Example.dll") + " " + args,
+			WorkingDirectory = Root,
+			RedirectStandardInput = true,
+			RedirectStandardOutput = true,
+			RedirectStandardError = true,
+		};
+		start.Environment["BOUNCE_DATA"] = data ?? NewDataFolder();
+		start.Environment.Remove("http_proxy");
+		using (Process process = Process.Start(start))
+		{
+			process.StandardInput.Write(script.Replace("\n", Environment.NewLine));
+			process.StandardInput.Close();
+			var error = process.StandardError.ReadToEndAsync();
+			string output = process.StandardOutput.ReadToEnd();
+			process.WaitForExit();
+			Assert.True(process.ExitCode == 0, "exit " + process.ExitCode + ": " + error.Result + output);
+			return output;
+		}
+	}
+}
