@@ -29,7 +29,7 @@ public static class Play
 	{
 		var start = new ProcessStartInfo(online ? Path.Combine(Root, "play") : "dotnet")
 		{
-			Arguments = online ? args : Path.Combine(Root, "example/bin/Debug/net10.0/Example.dll") + " " + args,
+			Arguments = online ? args : Path.Combine(AppContext.BaseDirectory, "Example.dll") + " " + args,
 			WorkingDirectory = Root,
 			RedirectStandardInput = true,
 			RedirectStandardOutput = true,
