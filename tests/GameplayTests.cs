@@ -1,0 +1,84 @@
+using System;
+using System.Text;
+using System.Text.RegularExpressions;
+using NordeVex.Encryption;
+using UnityEngine;
+using Xunit;
+
+// Jobs 5 to 8, 10 and 11: tutorial, scarab combo, gems, and the two ways to revive.
+public class GameplayTests
+{
+	const string START = "seed 1\nwait 1\ntouch 900 540\nwait 1\n";
+
+	static string taps(int count)
+	{
+		var script = new StringBuilder();
+		for (int i = 0; i < count; i++) script.Append("wait 0.5\ntap\n");
+		return script.ToString();
+	}
+
+	static int last(string output, string name)
+	{
+		MatchCollection found = Regex.Matches(output, name + "=(\\d+)");
+		return int.Parse(found[found.Count - 1].Groups[1].Value);
+	}
+
+	// A save folder holding the given gems, written by the game's own encrypted prefs.
+	static string savedGems(int gems)
+	{
+		string data = Play.NewDataFolder();
+		Environment.SetEnvironmentVariable("BOUNCE_DATA", data);
+		Encryption.SetToken(SetupScreenController.GAME_ID + "|YOUR_ENCRYPTION_TOKEN");
+		Encryption.WriteEncrypted(GameManager.PREFS_GEM_COUNT, gems.ToString());
+		PlayerPrefs.Save();
+		return data;
+	}
+
+	[Fact]
+	public void TutorialHaltsTheFrogUntilTappedAndReportsItsAchievement()
+	{
+		string output = Play.Run(START + "click Play\nwait 3\nstate\nwait 3\nstate\ntap\nwait 1\nstate\n" + taps(30));
+		Assert.Contains("Tutorial Open / Tap To Move", output);
+		Assert.Matches("state=RUNNING score=0 .*panels=[^ ]*Tutorial", output);
+		Assert.Contains("Tutorial Close / Tap To Move", output);
+		Assert.Contains("Tutorial Open / Short Jump", output);
+		Assert.Contains("Tutorial Open / Scarab Multiplier", output);
+		Assert.Contains("[social] achievement YOUR_TUTORIAL_ACHIEVEMENT_ID progress 100", output);
+	}
+
+	[Fact]
+	public void ScarabsRaiseTheComboAndGemsAreCountedAndSaved()
+	{
+		string data = Play.NewDataFolder();
+		string output = Play.Run(START + "click Play\n" + taps(30) + "state\n", data);
+		Assert.Contains("Scarab Detached", output);
+		Assert.True(last(output, "combo") > 1, output);
+		int gems = last(output, "gems");
+		Assert.True(gems > 0, output);
+
+		Assert.Contains("gems=" + gems + " ", Play.Run(START + "state\n", data));
+	}
+
+	[Fact]
+	public void ReviveWithGemsPaysTheCostOrOpensTheGemShop()
+	{
+		string output = Play.Run(START + "click Play\n" + taps(30) + "wait 20\nstate\nclick Resume\nwait 2\nstate\n" + taps(30) + "wait 20\nstate\n", savedGems(25));
+		Assert.Matches("state=PAUSED score=\\d+ combo=\\d+ gems=(2[5-9]|[3-9]\\d)", output);
+		Assert.Contains("[state] RESUMED", output);
+		Assert.Contains("Resume Game / Pay Gems / 20", output);
+		Assert.Contains("[state] GAME_OVER", output);
+
+		string poor = Play.Run(START + "click Play\n" + taps(30) + "wait 20\nclick Resume\nwait 1\nstate\n", savedGems(0));
+		Assert.DoesNotContain("[state] RESUMED", poor);
+		Assert.Matches("state=PAUSED .*panels=[^ ]*GemShop", poor);
+	}
+
+	[Fact]
+	public void ARewardedVideoRevivesTheFrog()
+	{
+		string output = Play.Run(START + "click Play\n" + taps(30) + "wait 20\nclick WatchAd\nwait 2\nstate\n");
+		Assert.Contains("Resume Game / Watch Ad", output);
+		Assert.Contains("[ads]", output.Substring(output.IndexOf("Watch Ad")));
+		Assert.Contains("[state] RESUMED", output);
+	}
+}
