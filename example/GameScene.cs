@@ -318,9 +318,9 @@ static partial class Scenes
 		ability_button.m_player = player;
 		ability_button.m_up = ability_renderer.sprite;
 		ability_button.m_down = Art(80, 80);
-		Text ability_text = Label("AbilityText", canvas, 1180, 560, "None", 28);
-		ability_text.gameObject.AddComponent<DebugOnly>();
-		ability_button.m_text_display = ability_text;
+		AbilityText = Label("AbilityText", canvas, 1180, 560, "None", 28);
+		AbilityText.gameObject.AddComponent<DebugOnly>();
+		ability_button.m_text_display = AbilityText;
 
 		// GameManager's inspector.
 		manager.m_spawn_line = new Vector3(0, SPAWN_LINE_VIEWPORT_Y, 0);

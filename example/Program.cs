@@ -104,24 +104,6 @@ static class Program
 			case "state":
 				Console.WriteLine(screen());
 				break;
-			case "where":
-				PlayerController p = UnityEngine.Object.FindObjectOfType<PlayerController>();
-				Console.WriteLine("[where] frog " + p.transform.position.x.ToString("F2") + "," + p.transform.position.y.ToString("F2") + " v " + p.rigidbody2D.velocity.x.ToString("F2") + "," + p.rigidbody2D.velocity.y.ToString("F2") + " cam " + Camera.main.transform.position.x.ToString("F2") + " wall " + UnityEngine.Object.FindObjectOfType<CreepingWall>().transform.position.x.ToString("F2"));
-				foreach (PlatformController pc in UnityEngine.Object.FindObjectsOfType<PlatformController>())
-					if (Mathf.Abs(pc.transform.position.x - p.transform.position.x) < 5) Console.WriteLine("   plat " + pc.GetType().Name + " x " + pc.transform.position.x.ToString("F2") + " w " + pc.transform.lossyScale.x.ToString("F2") + " top " + (pc.collider2D.bounds.max.y).ToString("F2") + " used " + pc.m_used);
-				break;
-			case "spawn":
-				MethodInfo spawn = typeof(GameManager).GetMethod("spawnObject", BindingFlags.Instance | BindingFlags.NonPublic);
-				var kinds = new Dictionary<string, int>();
-				for (int i = 0; i < int.Parse(argument); i++)
-				{
-					spawn.Invoke(GameManager.Instance, null);
-					string zone = GameManager.Instance.CurrentZone.GetType().Name;
-					kinds[zone] = kinds.ContainsKey(zone) ? kinds[zone] + 1 : 1;
-					if (i % 50 == 0) runFrames(1);
-				}
-				foreach (var k in kinds) Console.WriteLine("   zone " + k.Key + " " + k.Value);
-				break;
 			case "quit":
 				return false;
 			default:
@@ -221,7 +203,8 @@ static class Program
 			if (panel.activeInHierarchy && (group == null || group.interactable))
 				panels.Add(panel.name.Replace("Panel", ""));
 		}
-		if (manager.m_tutorial_text.gameObject.activeInHierarchy)
+		string tutorial = shown(manager.m_tutorial_text);
+		if (tutorial != "-")
 			panels.Add("Tutorial");
 		bool in_shop = panels.Contains("Shop");
 
@@ -243,13 +226,15 @@ static class Program
 			+ " shop=" + (in_shop ? "\"" + shop.m_item_name_text.text + "\"" : "-")
 			+ " cost=" + cost
 			+ " hat=" + shop.m_player.m_hat_state
-			+ " ads_removed=" + (GameManager.AdsRemoved ? "true" : "false");
+			+ " ads_removed=" + (GameManager.AdsRemoved ? "true" : "false")
+			+ " tutorial=" + (tutorial != "-" ? "\"" + tutorial + "\"" : "-")
+			+ " ability=" + shown(Scenes.AbilityText);
 	}
 
 	static string shown(Text text)
 	{
 		if (text == null || !text.gameObject.activeInHierarchy || string.IsNullOrEmpty(text.text))
 			return "-";
-		return text.text.Replace("\n", " ");
+		return text.text.Replace("\n", " ").Trim();
 	}
 }

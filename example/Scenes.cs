@@ -18,6 +18,7 @@ static partial class Scenes
 	// What the host reads for its state line.
 	public static Text LoadingText;
 	public static Image Promo;
+	public static Text AbilityText;
 	public static readonly List<GameObject> Panels = new List<GameObject>();
 
 	public static void BuildLoading()

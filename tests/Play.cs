@@ -1,6 +1,8 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Reflection;
+using System.Runtime.Loader;
 using Xunit;
 
 // The end-to-end tests start the ad server on one port: no two runs at once.
@@ -46,6 +48,44 @@ public static class Play
 			process.WaitForExit();
 			Assert.True(process.ExitCode == 0, "exit " + process.ExitCode + ": " + error.Result + output);
 			return output;
+		}
+	}
+
+	/// <summary>Runs the example in this process with the billing stand-in paid: a fresh copy of the
+	/// game in its own load context, since the game's statics allow one Game scene per process.</summary>
+	public static string RunPaid(string script, string data = null)
+	{
+		var context = new GameContext();
+		TextReader input = Console.In;
+		TextWriter output = Console.Out;
+		var captured = new StringWriter();
+		try
+		{
+			Assembly game = context.LoadFromAssemblyName(new AssemblyName("Bounce"));
+			game.GetType("Bounce.StandIns.TestSwitches").GetField("PurchasesPaid").SetValue(null, true);
+			Environment.SetEnvironmentVariable("BOUNCE_DATA", data ?? NewDataFolder());
+			Console.SetIn(new StringReader(script));
+			Console.SetOut(captured);
+			context.LoadFromAssemblyName(new AssemblyName("Example")).EntryPoint.Invoke(null, new object[] { new string[0] });
+		}
+		finally
+		{
+			Console.SetIn(input);
+			Console.SetOut(output);
+			context.Unload();
+		}
+		return captured.ToString();
+	}
+
+	class GameContext : AssemblyLoadContext
+	{
+		public GameContext() : base(isCollectible: true) { }
+
+		protected override Assembly Load(AssemblyName name)
+		{
+			if (name.Name != "Bounce" && name.Name != "Example")
+				return null;
+			return LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, name.Name + ".dll"));
 		}
 	}
 }
