@@ -55,4 +55,17 @@ public class RoundTests
 		Assert.Contains("[ads] admob banner shown", second);
 		Assert.True(value(second, "best") >= best, second);
 	}
+
+	[Fact]
+	public void EveryFifthGameOverShowsAnInterstitialAndHidesTheBanner()
+	{
+		var script = new StringBuilder(START);
+		for (int round = 0; round < 5; round++) script.Append("click Play\n" + taps(30) + "wait 20\nclick NoThanks\nwait 2\n");
+		string output = Play.Run(script.ToString());
+		string[] rounds = output.Split("[state] GAME_OVER");
+		Assert.Equal(6, rounds.Length);
+		for (int round = 0; round < 4; round++) Assert.DoesNotContain("video shown", rounds[round]);
+		Assert.Contains("[ads] unity ads video shown", rounds[4]);
+		Assert.Contains("[ads] admob banner hidden", rounds[4]);
+	}
 }
