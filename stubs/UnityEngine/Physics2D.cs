@@ -16,7 +16,17 @@ namespace UnityEngine
 	{
 		public float mass = 1f;
 		public float gravityScale = 1f;
-		public bool isKinematic;
+		[SerializeField] bool m_is_kinematic;
+		// A body turned kinematic stops where it is: it moves only when set.
+		public bool isKinematic
+		{
+			get { return m_is_kinematic; }
+			set
+			{
+				if (value && !m_is_kinematic) { velocity = Vector2.zero; angularVelocity = 0; }
+				m_is_kinematic = value;
+			}
+		}
 		public Vector2 velocity;
 		public float angularVelocity;
 		internal Vector2 m_pending_force;
