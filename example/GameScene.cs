@@ -124,8 +124,6 @@ static partial class Scenes
 		shop.m_item_name_text = Label("ItemName", shop_panel.transform, 640, 620, "", 44);
 		shop.m_gem_cost_text = Label("ItemCost", shop_panel.transform, 640, 560, "", 36);
 		shop.m_2x_message_text = Label("DoubleGems", shop_panel.transform, 640, 500, "DOUBLE GEMS!", 32);
-		ButtonNode("PreviousItem", shop_panel.transform, 200, 360, "<", shop.previousItem);
-		ButtonNode("NextItem", shop_panel.transform, 1080, 360, ">", shop.nextItem);
 		shop.m_buy_button = ButtonNode("BuyItem", shop_panel.transform, 640, 140, "BUY", shop.buyCurrentShopItem);
 		shop.m_buy_with_cash_button = ButtonNode("BuyWithCash", shop_panel.transform, 640, 140, null, shop.buyCurrentShopItem);
 		shop.m_fez_price_text = Label("FezPrice", shop.m_buy_with_cash_button.transform, 640, 140, "", 28);
@@ -270,6 +268,17 @@ static partial class Scenes
 		decals.m_min_horizontal_gap = 0.5f;
 		decals.m_max_horizontal_gap = 2f;
 
+		// The hat shop's arrows: menu buttons on either side of the zoomed-in view (orthographic
+		// size 3.75: 13.3 x 7.5), clear of the gem shop's tiers, under an object that
+		// GameStateUXFader shows in the shop and switches off once it has faded out on leaving.
+		GameObject shop_arrows = Node("ShopArrows", rig.transform, 0, 0, 10);
+		shop_arrows.AddComponent<CanvasGroup>();
+		GameStateUXFader arrows_fader = shop_arrows.AddComponent<GameStateUXFader>();
+		arrows_fader.m_manager = manager;
+		arrows_fader.AppearOnStates = new State[] { State.INGAMESHOP };
+		Arrow<PreviousShopItemButton>("PreviousItem", shop_arrows.transform, -5.6f, manager);
+		Arrow<NextShopItemMenuButton>("NextItem", shop_arrows.transform, 5.6f, manager);
+
 		// The revive screen's cost sign: a menu button (pay gems) on screen only while paused,
 		// locked and tinted by ResumeController.
 		GameObject resume_cost = Node("ResumeCost", null, 0, -20f);
@@ -366,6 +375,18 @@ static partial class Scenes
 		fader.AppearOnStates = states;
 		Panels.Add(panel);
 		return panel;
+	}
+
+	// A shop arrow: a world-space menu button with its up and down sprites and a trigger box.
+	static void Arrow<T>(string name, Transform parent, float x, GameManager manager) where T : MenuButton
+	{
+		GameObject arrow = Node(name, parent, x, 0);
+		SpriteRenderer renderer = Draw(arrow, 80, 100, 110);
+		Box(arrow, 0.8f, 1f, true);
+		T button = arrow.AddComponent<T>();
+		button.m_manager = manager;
+		button.m_up = renderer.sprite;
+		button.m_down = Art(80, 100);
 	}
 
 	static PopAnimator Pop(GameObject go)

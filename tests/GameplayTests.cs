@@ -23,13 +23,14 @@ public class GameplayTests
 		return int.Parse(found[found.Count - 1].Groups[1].Value);
 	}
 
-	// A save folder holding the given gems, written by the game's own encrypted prefs.
-	static string savedGems(int gems)
+	// A save folder holding the given gems and best score, written by the game's own encrypted prefs.
+	static string saved(int gems, int best = 0)
 	{
 		string data = Play.NewDataFolder();
 		Environment.SetEnvironmentVariable("BOUNCE_DATA", data);
 		Encryption.SetToken(SetupScreenController.GAME_ID + "|YOUR_ENCRYPTION_TOKEN");
 		Encryption.WriteEncrypted(GameManager.PREFS_GEM_COUNT, gems.ToString());
+		Encryption.WriteEncrypted(GameManager.PREFS_BEST_SCORE, best.ToString());
 		PlayerPrefs.Save();
 		return data;
 	}
@@ -44,6 +45,10 @@ public class GameplayTests
 		Assert.Contains("Tutorial Open / Short Jump", output);
 		Assert.Contains("Tutorial Open / Scarab Multiplier", output);
 		Assert.Contains("[social] achievement YOUR_TUTORIAL_ACHIEVEMENT_ID progress 100", output);
+
+		string skilled = Play.Run(START + "click Play\n" + taps(10), saved(0, 10));
+		Assert.Contains("[state] RUNNING", skilled);
+		Assert.DoesNotContain("Tutorial Open", skilled);
 	}
 
 	[Fact]
@@ -62,13 +67,13 @@ public class GameplayTests
 	[Fact]
 	public void ReviveWithGemsPaysTheCostOrOpensTheGemShop()
 	{
-		string output = Play.Run(START + "click Play\n" + taps(30) + "wait 20\nstate\nclick Resume\nwait 2\nstate\n" + taps(30) + "wait 20\nstate\n", savedGems(25));
+		string output = Play.Run(START + "click Play\n" + taps(30) + "wait 20\nstate\nclick Resume\nwait 2\nstate\n" + taps(30) + "wait 20\nstate\n", saved(25));
 		Assert.Matches("state=PAUSED score=\\d+ combo=\\d+ gems=(2[5-9]|[3-9]\\d)", output);
 		Assert.Contains("[state] RESUMED", output);
 		Assert.Contains("Resume Game / Pay Gems / 20", output);
 		Assert.Contains("[state] GAME_OVER", output);
 
-		string poor = Play.Run(START + "click Play\n" + taps(30) + "wait 20\nclick Resume\nwait 1\nstate\n", savedGems(0));
+		string poor = Play.Run(START + "click Play\n" + taps(30) + "wait 20\nclick Resume\nwait 1\nstate\n", saved(0));
 		Assert.DoesNotContain("[state] RESUMED", poor);
 		Assert.Matches("state=PAUSED .*panels=[^ ]*GemShop", poor);
 	}

@@ -3,14 +3,15 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using UnityEngine;
 using Xunit;
 
-// Job 6: level generation, through the Game scene the host builds and GameManager's own spawning.
-// It runs in this process: the only Game scene here (the paid tests load their own copies).
+// Job 6: level generation and the platform kinds, through the Game scene the host builds and the
+// game's own spawning and physics. It runs in this process: the only Game scene here (the paid
+// tests load their own copies).
 public class LevelTests
 {
-	[Fact]
-	public void ZonesChangeByWeightAndSpawnEveryPlatformKind()
+	static readonly Lazy<GameManager> Game = new Lazy<GameManager>(() =>
 	{
 		TextReader input = Console.In;
 		TextWriter output = Console.Out;
@@ -19,8 +20,13 @@ public class LevelTests
 		Console.SetOut(new StringWriter());
 		try { Assembly.Load("Example").EntryPoint.Invoke(null, new object[] { new string[0] }); }
 		finally { Console.SetIn(input); Console.SetOut(output); }
+		return GameManager.Instance;
+	});
 
-		GameManager manager = GameManager.Instance;
+	[Fact]
+	public void ZonesChangeByWeightAndSpawnEveryPlatformKind()
+	{
+		GameManager manager = Game.Value;
 		MethodInfo spawn = typeof(GameManager).GetMethod("spawnObject", BindingFlags.Instance | BindingFlags.NonPublic);
 		var zones = new HashSet<Type>();
 		Type previous = manager.CurrentZone.GetType();
@@ -39,5 +45,47 @@ public class LevelTests
 		Assert.InRange(changes, 1, 3000 / manager.m_zone_length);
 		foreach (Type kind in new[] { typeof(BreakingPlatformController), typeof(ShrinkingPlatformController), typeof(CrushingPlatformController), typeof(HorizontalPlatformController), typeof(RotatingPlatformController), typeof(TieredPlatformController), typeof(SpikeController), typeof(CollectableGem), typeof(ForegroundScarab) })
 			Assert.True(UnityEngine.Object.FindObjectsOfType(kind).Length > 0, kind.Name);
+		foreach (BouncePoolableObject spawned in UnityEngine.Object.FindObjectsOfType<BouncePoolableObject>()) spawned.remove();
+	}
+
+	// A platform from the pool, far to the right, with the frog dropped on it; it bounces there.
+	// The platform counts as used, as the first one at the title does, so no points or tutorial.
+	static T dropFrogOn<T>(ObjectPool pool, float x) where T : PlatformController
+	{
+		GameObject element = pool.getObject();
+		element.GetComponent<PoolableMapObjectController>().setMoving(false);
+		element.GetComponent<PoolableMapObjectController>().generate(10, 0f, 2.5f);
+		element.transform.position = new Vector3(x, -1.75f, 0);
+		T platform = element.GetComponentInChildren<T>();
+		platform.m_used = true;
+		PlayerController frog = UnityEngine.Object.FindObjectOfType<PlayerController>();
+		frog.transform.position = new Vector3(x, platform.GetComponent<Collider2D>().bounds.max.y + 0.5f, 0);
+		frog.rigidbody2D.velocity = Vector2.zero;
+		return platform;
+	}
+
+	static void run(float seconds)
+	{
+		for (int i = 0; i < seconds * 60; i++) UnityHost.RunFrame();
+	}
+
+	[Fact]
+	public void BreakingPlatformsCrumbleAfterTheirTouchesAndShrinkingOnesSink()
+	{
+		GameManager manager = Game.Value;
+		BreakingPlatformController breaking = dropFrogOn<BreakingPlatformController>(manager.m_breaking_platform_pool, 200f);
+		int touches = 0;
+		for (int frame = 0; frame < 600 && breaking.gameObject.activeSelf; frame++)
+		{
+			UnityHost.RunFrame();
+			touches = (int)typeof(BreakingPlatformController).GetField("m_touches", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(breaking);
+		}
+		Assert.False(breaking.gameObject.activeSelf);
+		Assert.Equal(breaking.m_touches_allowed, touches);
+
+		ShrinkingPlatformController shrinking = dropFrogOn<ShrinkingPlatformController>(manager.m_shrinking_platform_pool, 300f);
+		float top = shrinking.transform.position.y;
+		run(3);
+		Assert.True(shrinking.transform.position.y < top - 0.1f, "sank from " + top + " to " + shrinking.transform.position.y);
 	}
 }
