@@ -88,4 +88,20 @@ public class LevelTests
 		run(3);
 		Assert.True(shrinking.transform.position.y < top - 0.1f, "sank from " + top + " to " + shrinking.transform.position.y);
 	}
+
+	[Fact]
+	public void CrushingRoofComesDownAndReportsTheFrogHittingItsUnderside()
+	{
+		GameManager manager = Game.Value;
+		CrushingPlatformController crushing = dropFrogOn<CrushingPlatformController>(manager.m_crushing_platform_pool, 400f);
+		float roof = crushing.m_roof_obj.transform.position.y;
+		float lowest = roof;
+		for (int frame = 0; frame < 600; frame++)
+		{
+			UnityHost.RunFrame();
+			lowest = Mathf.Min(lowest, crushing.m_roof_obj.transform.position.y);
+		}
+		Assert.True(lowest < roof - 0.5f, "roof from " + roof + " down to " + lowest);
+		Assert.True((bool)typeof(BounceAchievementManager).GetField("m_roof_complete", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(manager.m_achievements));
+	}
 }
