@@ -8,21 +8,6 @@ using Xunit;
 // Jobs 5 to 8, 10 and 11: tutorial, scarab combo, gems, and the two ways to revive.
 public class GameplayTests
 {
-	const string START = "seed 1\nwait 1\ntouch 900 540\nwait 1\n";
-
-	static string taps(int count)
-	{
-		var script = new StringBuilder();
-		for (int i = 0; i < count; i++) script.Append("wait 0.5\ntap\n");
-		return script.ToString();
-	}
-
-	static int last(string output, string name)
-	{
-		MatchCollection found = Regex.Matches(output, name + "=(\\d+)");
-		return int.Parse(found[found.Count - 1].Groups[1].Value);
-	}
-
 	// A save folder holding the given gems and best score, written by the game's own encrypted prefs.
 	static string saved(int gems, int best = 0)
 	{
@@ -38,7 +23,7 @@ public class GameplayTests
 	[Fact]
 	public void TutorialHaltsTheFrogUntilTappedAndReportsItsAchievement()
 	{
-		string output = Play.Run(START + "click Play\nwait 3\nstate\nwait 3\nstate\ntap\nwait 1\nstate\n" + taps(30));
+		string output = Play.Run(Play.Start + "click Play\nwait 3\nstate\nwait 3\nstate\ntap\nwait 1\nstate\n" + Play.Taps(30));
 		Assert.Contains("Tutorial Open / Tap To Move", output);
 		Assert.Matches("state=RUNNING score=0 .*panels=[^ ]*Tutorial", output);
 		Assert.Contains("Tutorial Close / Tap To Move", output);
@@ -46,7 +31,7 @@ public class GameplayTests
 		Assert.Contains("Tutorial Open / Scarab Multiplier", output);
 		Assert.Contains("[social] achievement YOUR_TUTORIAL_ACHIEVEMENT_ID progress 100", output);
 
-		string skilled = Play.Run(START + "click Play\n" + taps(10), saved(0, 10));
+		string skilled = Play.Run(Play.Start + "click Play\n" + Play.Taps(10), saved(0, 10));
 		Assert.Contains("[state] RUNNING", skilled);
 		Assert.DoesNotContain("Tutorial Open", skilled);
 	}
@@ -55,25 +40,25 @@ public class GameplayTests
 	public void ScarabsRaiseTheComboAndGemsAreCountedAndSaved()
 	{
 		string data = Play.NewDataFolder();
-		string output = Play.Run(START + "click Play\n" + taps(30) + "state\n", data);
+		string output = Play.Run(Play.Start + "click Play\n" + Play.Taps(30) + "state\n", data);
 		Assert.Contains("Scarab Detached", output);
-		Assert.True(last(output, "combo") > 1, output);
-		int gems = last(output, "gems");
+		Assert.True(Play.Value(output, "combo", true) > 1, output);
+		int gems = Play.Value(output, "gems", true);
 		Assert.True(gems > 0, output);
 
-		Assert.Contains("gems=" + gems + " ", Play.Run(START + "state\n", data));
+		Assert.Contains("gems=" + gems + " ", Play.Run(Play.Start + "state\n", data));
 	}
 
 	[Fact]
 	public void ReviveWithGemsPaysTheCostOrOpensTheGemShop()
 	{
-		string output = Play.Run(START + "click Play\n" + taps(30) + "wait 20\nstate\nclick Resume\nwait 2\nstate\n" + taps(30) + "wait 20\nstate\n", saved(25));
+		string output = Play.Run(Play.Start + "click Play\n" + Play.Taps(30) + "wait 20\nstate\nclick Resume\nwait 2\nstate\n" + Play.Taps(30) + "wait 20\nstate\n", saved(25));
 		Assert.Matches("state=PAUSED score=\\d+ combo=\\d+ gems=(2[5-9]|[3-9]\\d)", output);
 		Assert.Contains("[state] RESUMED", output);
 		Assert.Contains("Resume Game / Pay Gems / 20", output);
 		Assert.Contains("[state] GAME_OVER", output);
 
-		string poor = Play.Run(START + "click Play\n" + taps(30) + "wait 20\nclick Resume\nwait 1\nstate\n", saved(0));
+		string poor = Play.Run(Play.Start + "click Play\n" + Play.Taps(30) + "wait 20\nclick Resume\nwait 1\nstate\n", saved(0));
 		Assert.DoesNotContain("[state] RESUMED", poor);
 		Assert.Matches("state=PAUSED .*panels=[^ ]*GemShop", poor);
 	}
@@ -81,7 +66,7 @@ public class GameplayTests
 	[Fact]
 	public void ARewardedVideoRevivesTheFrog()
 	{
-		string output = Play.Run(START + "click Play\n" + taps(30) + "wait 20\nclick WatchAd\nwait 2\nstate\n");
+		string output = Play.Run(Play.Start + "click Play\n" + Play.Taps(30) + "wait 20\nclick WatchAd\nwait 2\nstate\n");
 		Assert.Contains("Resume Game / Watch Ad", output);
 		Assert.Contains("[ads]", output.Substring(output.IndexOf("Watch Ad")));
 		Assert.Contains("[state] RESUMED", output);

@@ -11,18 +11,6 @@ using Xunit;
 // quit and development builds, unpaid (the paid purchases are in PaidTests).
 public class MenuTests
 {
-	internal const string START = "seed 1\nwait 1\ntouch 900 540\nwait 1\n";
-
-	// A round with taps every half second until the frog dies, then No thanks: game over.
-	internal static readonly string ROUND = "click Play\n" + taps(30) + "wait 20\nclick NoThanks\nwait 1\n";
-
-	static string taps(int count)
-	{
-		var script = new StringBuilder();
-		for (int i = 0; i < count; i++) script.Append("wait 0.5\ntap\n");
-		return script.ToString();
-	}
-
 	// The line printed by the last state command, and its value NAME=N.
 	internal static string Screen(string output)
 	{
@@ -46,7 +34,7 @@ public class MenuTests
 	public void HatShopBrowsesAllHatsSendsThePoorToTheGemShopAndExitsWearingTheLastOwned()
 	{
 		string data = Play.NewDataFolder();
-		string output = Play.Run(START + "click Shop\nwait 0.5\nstate\n" + string.Concat(Enumerable.Repeat("click NextItem\nstate\n", 17))
+		string output = Play.Run(Play.Start + "click Shop\nwait 0.5\nstate\n" + string.Concat(Enumerable.Repeat("click NextItem\nstate\n", 17))
 			+ "click PreviousItem\nstate\nclick BuyWithCash\nwait 0.5\nstate\n"
 			+ "click NextItem\nclick NextItem\nclick BuyItem\nwait 0.1\nstate\nclick CloseGemShop\nwait 0.5\nstate\nclick ExitShop\nwait 0.5\nstate\n", data, online: false);
 		string[] shown = Regex.Matches(output, "shop=\"([^\"]*)\" cost=(\\S+) hat=(\\S+)")
@@ -67,7 +55,7 @@ public class MenuTests
 	[Fact]
 	public void GemShopOpensAndClosesAndAnUnpaidTierChangesNothing()
 	{
-		string output = Play.Run(START + "click Shop\nwait 0.5\nclick GemShop\nwait 0.1\nstate\nclick GemTier2\nwait 0.1\nstate\nclick CloseGemShop\nwait 0.5\nstate\n", online: false);
+		string output = Play.Run(Play.Start + "click Shop\nwait 0.5\nclick GemShop\nwait 0.1\nstate\nclick GemTier2\nwait 0.1\nstate\nclick CloseGemShop\nwait 0.5\nstate\n", online: false);
 		Assert.Contains("[billing] purchase tier_three: unpaid", output);
 		Assert.Equal(2, Regex.Matches(output, "state=INGAMESHOP score=- combo=- gems=0 best=- panels=GemShop ").Count);
 		Assert.Matches("state=INGAMESHOP .* panels=Shop shop=\"Amphibiana Jones\" ", Screen(output));
@@ -76,7 +64,7 @@ public class MenuTests
 	[Fact]
 	public void UnpaidAdRemovalKeepsTheAdsAndRestoreGivesNothingBack()
 	{
-		string output = Play.Run(START + "click RemoveAds\nwait 0.5\nstate\nclick Settings\nclick Restore\nclick CloseSettings\nwait 0.5\nclick RemoveAds\n");
+		string output = Play.Run(Play.Start + "click RemoveAds\nwait 0.5\nstate\nclick Settings\nclick Restore\nclick CloseSettings\nwait 0.5\nclick RemoveAds\n");
 		// Two unpaid purchases (the button stays), the banner shown before them and never hidden.
 		string[] parts = output.Split("[billing] purchase remove_ads: unpaid");
 		Assert.Equal(3, parts.Length);
@@ -90,7 +78,7 @@ public class MenuTests
 	public void SettingsMuteSoundAndMusicAndTheNextStartRestoresThem()
 	{
 		string data = Play.NewDataFolder();
-		string output = Play.Run(START + "click Settings\nstate\nclick SoundToggle\nclick MusicToggle\nclick CloseSettings\nwait 0.5\nstate\n", data, online: false);
+		string output = Play.Run(Play.Start + "click Settings\nstate\nclick SoundToggle\nclick MusicToggle\nclick CloseSettings\nwait 0.5\nstate\n", data, online: false);
 		Assert.Contains("state=SETTINGS score=- combo=- gems=0 best=- panels=Settings ", output);
 		Assert.Contains("[analytics] event Configuration / Toggle Sound Effects / True / 0", output);
 		Assert.Contains("[analytics] event Configuration / Toggle Music / True / 0", output);
@@ -106,7 +94,7 @@ public class MenuTests
 	[Fact]
 	public void LeaderboardShowsTheScoresReported()
 	{
-		string output = Play.Run(START + "click Leaderboard\n" + ROUND + "click Leaderboard\n", online: false);
+		string output = Play.Run(Play.Start + "click Leaderboard\n" + Play.Round("NoThanks") + "click Leaderboard\n", online: false);
 		Assert.Contains("[social] leaderboard: no scores", output);
 		string score = Regex.Match(output, "\\[social\\] score (\\d+) reported to (\\S+)").Result("$2: $1");
 		Assert.Contains("[social] leaderboard " + score + "\n", output);
@@ -116,7 +104,7 @@ public class MenuTests
 	public void ShareTakesAScreenshotAndSharesTheLastScore()
 	{
 		string data = Play.NewDataFolder();
-		string output = Play.Run(START + ROUND + "state\nclick Share\n", data, online: false);
+		string output = Play.Run(Play.Start + Play.Round("NoThanks") + "state\nclick Share\n", data, online: false);
 		string image = Path.Combine(data, "screenshot.png");
 		Assert.True(File.Exists(image));
 		Assert.Contains("[share] I scored " + Value(output, "score") + " in Bounce! Can you beat it? " + image + "\n", output);
@@ -126,7 +114,7 @@ public class MenuTests
 	public void RateDialogRateOpensTheStoreLaterDoesNothingAndNeverStopsThePrompts()
 	{
 		string data = Play.NewDataFolder();
-		string output = Play.Run(START + "click Rate\nanswer 1\nclick Rate\nanswer 2\nclick Rate\nanswer 0\nclick Rate\n", data, online: false);
+		string output = Play.Run(Play.Start + "click Rate\nanswer 1\nclick Rate\nanswer 2\nclick Rate\nanswer 0\nclick Rate\n", data, online: false);
 		string[] dialogs = output.Split("[dialog] Rate Us!: ");
 		Assert.Equal(4, dialogs.Length);
 		Assert.Contains("[url] market://details?id=com.dockyard.bounce", dialogs[1]);
@@ -134,7 +122,7 @@ public class MenuTests
 		Assert.DoesNotContain("[url]", dialogs[3]);
 		Assert.Contains("[0] Never [1] Rate [2] Later", dialogs[3]);
 
-		string next = Play.Run(START + "click Rate\n", data, online: false);
+		string next = Play.Run(Play.Start + "click Rate\n", data, online: false);
 		Assert.Contains("[click] Rate\n", next);
 		Assert.DoesNotContain("[dialog]", next);
 	}
@@ -143,7 +131,7 @@ public class MenuTests
 	public void QuitStopsTheSessionWithRoundsAndGemsAndSavesThem()
 	{
 		string data = Play.NewDataFolder();
-		string output = Play.Run(START + "click Play\n" + taps(30) + "state\nquit\n", data, online: false);
+		string output = Play.Run(Play.Start + "click Play\n" + Play.Taps(30) + "state\nquit\n", data, online: false);
 		Assert.Matches("state=RUNNING .* gems=[1-9]", output);
 		int gems = Value(output, "gems");
 		Assert.EndsWith("[analytics] event Metagame / Game Exit / Gems on Exit / " + gems
@@ -158,10 +146,10 @@ public class MenuTests
 	public void DevelopmentBuildCyclesAbilitiesAndOnlyItHasTheDebugControls()
 	{
 		const string DEBUG = "click Settings\nclick ClearPurchases\nclick ClearData\n";
-		string development = Play.Run(START + "state\n" + string.Concat(Enumerable.Repeat("click Ability\nstate\n", 4)) + DEBUG, args: "--development", online: false);
+		string development = Play.Run(Play.Start + "state\n" + string.Concat(Enumerable.Repeat("click Ability\nstate\n", 4)) + DEBUG, args: "--development", online: false);
 		Assert.Equal(new[] { "None", "Dash", "Smash", "Dash and Smash", "None" },
 			Regex.Matches(development, "screen: .* ability=(.*)").Select(m => m.Groups[1].Value));
-		string release = Play.Run(START + "click Ability\n" + DEBUG + "state\n", online: false);
+		string release = Play.Run(Play.Start + "click Ability\n" + DEBUG + "state\n", online: false);
 		Assert.EndsWith(" ability=-", Screen(release));
 		foreach (string name in new[] { "Ability", "ClearPurchases", "ClearData" })
 		{
@@ -184,7 +172,7 @@ public class MenuTests
 		PlayerPrefs.Save();
 		PlayerPrefs.DeleteAll();
 
-		string output = Play.Run(START + "state\nclick Shop\nwait 0.5\nstate\nclick BuyWithCash\nclick BuyItem\n", data, online: false);
+		string output = Play.Run(Play.Start + "state\nclick Shop\nwait 0.5\nstate\nclick BuyWithCash\nclick BuyItem\n", data, online: false);
 		Assert.Contains("state=PREGAME score=- combo=- gems=0 best=- panels=Title shop=- cost=- hat=FEZ", output);
 		Assert.Contains("panels=Shop shop=\"Super Fez\" cost=- hat=FEZ", output);
 		Assert.Contains("[click] BuyWithCash not found", output);

@@ -4,13 +4,11 @@ using Xunit;
 // followed by a normal start on the same saved data.
 public class PaidTests
 {
-	const string START = MenuTests.START;
-
 	[Fact]
 	public void PaidSuperFezIsUnlockedWornAndKept()
 	{
 		string data = Play.NewDataFolder();
-		string paid = Play.RunPaid(START + "click Shop\nwait 0.5\nclick PreviousItem\nclick BuyWithCash\nwait 0.5\nstate\n", data);
+		string paid = Play.RunPaid(Play.Start + "click Shop\nwait 0.5\nclick PreviousItem\nclick BuyWithCash\nwait 0.5\nstate\n", data);
 		Assert.Contains("[billing] purchase fez_hat: paid", paid);
 		Assert.Matches("state=TITLESCREEN .* hat=FEZ ", MenuTests.Screen(paid));
 
@@ -22,7 +20,7 @@ public class PaidTests
 	public void PaidGemTiersAddTheirGemsWhichBuyAHatKeptOnTheNextStart()
 	{
 		string data = Play.NewDataFolder();
-		string paid = Play.RunPaid(START + "click Shop\nwait 0.5\nclick GemShop\nwait 0.1\nclick GemTier0\nstate\nclick GemTier1\nstate\nclick GemTier2\nstate\nclick GemTier3\nstate\n"
+		string paid = Play.RunPaid(Play.Start + "click Shop\nwait 0.5\nclick GemShop\nwait 0.1\nclick GemTier0\nstate\nclick GemTier1\nstate\nclick GemTier2\nstate\nclick GemTier3\nstate\n"
 			+ "click CloseGemShop\nwait 0.5\nclick NextItem\nclick BuyItem\nstate\nclick ExitShop\nwait 0.5\nstate\n", data);
 		foreach (string tier in new[] { "tier_one", "tier_two", "tier_three", "tier_four" })
 			Assert.Contains("[billing] purchase " + tier + ": paid", paid);
@@ -41,13 +39,13 @@ public class PaidTests
 	public void PaidAdRemovalHidesTheButtonIsRestoredAndKeepsTheBannerAwayOnTheNextStart()
 	{
 		string data = Play.NewDataFolder();
-		string paid = Play.RunPaid(START + "click RemoveAds\nwait 0.5\nstate\nclick RemoveAds\nclick Settings\nclick Restore\n", data);
+		string paid = Play.RunPaid(Play.Start + "click RemoveAds\nwait 0.5\nstate\nclick RemoveAds\nclick Settings\nclick Restore\n", data);
 		Assert.Contains("[billing] purchase remove_ads: paid", paid);
 		Assert.Contains("ads_removed=true", paid);
 		Assert.Contains("[click] RemoveAds not found", paid);
 		Assert.Contains("[billing] restore: remove_ads", paid);
 
-		string next = Play.Run(START + "state\nclick RemoveAds\n", data);
+		string next = Play.Run(Play.Start + "state\nclick RemoveAds\n", data);
 		Assert.Contains("[ads] unity ads initialized", next);
 		Assert.DoesNotContain("admob banner", next);
 		Assert.Contains("ads_removed=true", next);

@@ -1,6 +1,8 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Net;
+using System.Net.Http;
 using System.Reflection;
 using System.Runtime.Loader;
 using Xunit;
@@ -18,6 +20,30 @@ public static class Play
 		string dir = AppContext.BaseDirectory;
 		while (!File.Exists(Path.Combine(dir, "play"))) dir = Path.GetDirectoryName(dir);
 		return dir;
+	}
+
+	/// <summary>Seeds the game and closes the promo on the loading screen.</summary>
+	public const string Start = "seed 1\nwait 1\ntouch 900 540\nwait 1\n";
+
+	/// <summary>Taps every half second: the frog is pushed forward in the air.</summary>
+	public static string Taps(int count)
+	{
+		var script = new System.Text.StringBuilder();
+		for (int i = 0; i < count; i++) script.Append("wait 0.5\ntap\n");
+		return script.ToString();
+	}
+
+	/// <summary>A round played until the frog dies, then a choice on the revive screen.</summary>
+	public static string Round(string choice)
+	{
+		return "click Play\n" + Taps(30) + "wait 20\nclick " + choice + "\nwait 2\n";
+	}
+
+	/// <summary>The value NAME=N that the state command printed first, or last.</summary>
+	public static int Value(string output, string name, bool last)
+	{
+		var found = System.Text.RegularExpressions.Regex.Matches(output, name + "=(\\d+)");
+		return int.Parse(found[last ? found.Count - 1 : 0].Groups[1].Value);
 	}
 
 	public static string NewDataFolder()
@@ -52,8 +78,9 @@ public static class Play
 	}
 
 	/// <summary>Runs the example in this process with the billing stand-in paid: a fresh copy of the
-	/// game in its own load context, since the game's statics allow one Game scene per process.</summary>
-	public static string RunPaid(string script, string data = null)
+	/// game in its own load context, since the game's statics allow one Game scene per process.
+	/// Other TestSwitches are set as "Name=Value", e.g. "RewardedVideo=Skipped".</summary>
+	public static string RunPaid(string script, string data = null, params string[] switches)
 	{
 		var context = new GameContext();
 		TextReader input = Console.In;
@@ -62,7 +89,13 @@ public static class Play
 		try
 		{
 			Assembly game = context.LoadFromAssemblyName(new AssemblyName("Bounce"));
-			game.GetType("Bounce.StandIns.TestSwitches").GetField("PurchasesPaid").SetValue(null, true);
+			Type testSwitches = game.GetType("Bounce.StandIns.TestSwitches");
+			testSwitches.GetField("PurchasesPaid").SetValue(null, true);
+			foreach (string[] pair in Array.ConvertAll(switches, s => s.Split('=')))
+			{
+				FieldInfo field = testSwitches.GetField(pair[0]);
+				field.SetValue(null, field.FieldType.IsEnum ? Enum.Parse(field.FieldType, pair[1]) : Convert.ChangeType(pair[1], field.FieldType));
+			}
 			Environment.SetEnvironmentVariable("BOUNCE_DATA", data ?? NewDataFolder());
 			Console.SetIn(new StringReader(script));
 			Console.SetOut(captured);
@@ -75,6 +108,44 @@ public static class Play
 			context.Unload();
 		}
 		return captured.ToString();
+	}
+
+	/// <summary>Points this process's web requests at a proxy until disposed. http_proxy alone is not
+	/// enough in-process: HttpClient.DefaultProxy and WebRequest.DefaultWebProxy read it once per
+	/// process, and the load contexts share System.Net, so both are set and put back.</summary>
+	public static IDisposable Proxy(string address, Action stop = null)
+	{
+		string variable = Environment.GetEnvironmentVariable("http_proxy");
+		IWebProxy client = HttpClient.DefaultProxy, request = WebRequest.DefaultWebProxy;
+		Environment.SetEnvironmentVariable("http_proxy", address);
+		HttpClient.DefaultProxy = WebRequest.DefaultWebProxy = new WebProxy(address);
+		return new Undo(() =>
+		{
+			Environment.SetEnvironmentVariable("http_proxy", variable);
+			HttpClient.DefaultProxy = client;
+			WebRequest.DefaultWebProxy = request;
+			stop?.Invoke();
+		});
+	}
+
+	/// <summary>Starts the ad server stand-in as ./play does (on its port, which must be free) and
+	/// proxies this process's requests to it until disposed.</summary>
+	public static IDisposable AdServer()
+	{
+		string dll = Path.Combine(Root, "stubs/adserver/bin/Debug/net10.0/AdServer.dll");
+		if (!File.Exists(dll)) Process.Start(new ProcessStartInfo("dotnet", "build -v q stubs/adserver") { WorkingDirectory = Root }).WaitForExit();
+		Process server = Process.Start(new ProcessStartInfo("dotnet", dll) { WorkingDirectory = Root, RedirectStandardOutput = true, RedirectStandardError = true });
+		string line;
+		while ((line = server.StandardOutput.ReadLine()) != null && !line.StartsWith("ad server listening")) { }
+		if (line == null) Assert.Fail("the ad server did not start: " + server.StandardError.ReadToEnd());
+		return Proxy("http://127.0.0.1:8765", () => { server.Kill(); server.WaitForExit(); server.Dispose(); });
+	}
+
+	class Undo : IDisposable
+	{
+		readonly Action undo;
+		public Undo(Action undo) { this.undo = undo; }
+		public void Dispose() { undo(); }
 	}
 
 	class GameContext : AssemblyLoadContext

@@ -1,5 +1,5 @@
 // Stand-in for Unity Ads (UnityEngine.Advertisements): supported everywhere, ready once initialized;
-// a video shown prints "[ads] ..." and reports its result at once. A rewarded video (a zone given)
+// a video shown prints "[ads] ..." and reports its result on the next frame, when it has played. A rewarded video (a zone given)
 // finishes unless a test has set Bounce.StandIns.TestSwitches.RewardedVideo otherwise.
 using System;
 using Bounce.StandIns;
@@ -70,7 +70,7 @@ namespace UnityEngine.Advertisements
 				Console.WriteLine("[ads] unity ads video shown");
 			}
 			if (options != null && options.resultCallback != null) {
-				options.resultCallback(result);
+				PluginCallbackQueue.Post(() => options.resultCallback(result));
 			}
 		}
 	}
