@@ -50,16 +50,17 @@ public class LevelTests
 
 	// A platform from the pool, far to the right, with the frog dropped on it; it bounces there.
 	// The platform counts as used, as the first one at the title does, so no points or tutorial.
-	static T dropFrogOn<T>(ObjectPool pool, float x) where T : PlatformController
+	static T dropFrogOn<T>(ObjectPool pool, float x, bool used = true) where T : PlatformController
 	{
+		UnityEngine.Random.InitState(1);
 		GameObject element = pool.getObject();
 		element.GetComponent<PoolableMapObjectController>().setMoving(false);
 		element.GetComponent<PoolableMapObjectController>().generate(10, 0f, 2.5f);
 		element.transform.position = new Vector3(x, -1.75f, 0);
 		T platform = element.GetComponentInChildren<T>();
-		platform.m_used = true;
+		platform.m_used = used;
 		PlayerController frog = UnityEngine.Object.FindObjectOfType<PlayerController>();
-		frog.transform.position = new Vector3(x, platform.GetComponent<Collider2D>().bounds.max.y + 0.5f, 0);
+		frog.transform.position = new Vector3(platform.transform.position.x, platform.GetComponent<Collider2D>().bounds.max.y + 0.5f, 0);
 		frog.rigidbody2D.velocity = Vector2.zero;
 		return platform;
 	}
@@ -103,5 +104,26 @@ public class LevelTests
 		}
 		Assert.True(lowest < roof - 0.5f, "roof from " + roof + " down to " + lowest);
 		Assert.True((bool)typeof(BounceAchievementManager).GetField("m_roof_complete", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(manager.m_achievements));
+	}
+
+	[Fact]
+	public void MovingPlatformsMoveUntilLandedOnAndThenScore()
+	{
+		GameManager manager = Game.Value;
+		typeof(GameManager).GetField("m_shown_angle_tutorial", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(manager, true);
+		int score = manager.Score;
+		HorizontalPlatformController mover = dropFrogOn<HorizontalPlatformController>(manager.m_horizontal_platform_pool, 500f, false);
+		float x = mover.transform.position.x;
+		run(0.25f);
+		Bounds slab = mover.GetComponent<Collider2D>().bounds;
+		UnityEngine.Object.FindObjectOfType<PlayerController>().transform.position = new Vector3(slab.center.x, slab.max.y + 0.3f, 0);
+		for (int frame = 0; frame < 300 && !mover.m_used; frame++) UnityHost.RunFrame();
+		Assert.True(mover.m_used);
+		Assert.NotEqual(x, mover.transform.position.x);
+		Assert.Equal(score + 1, manager.Score);
+		x = mover.transform.position.x;
+		run(1);
+		Assert.False(mover.m_moving);
+		Assert.Equal(x, mover.transform.position.x);
 	}
 }
