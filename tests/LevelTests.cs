@@ -126,4 +126,24 @@ public class LevelTests
 		Assert.False(mover.m_moving);
 		Assert.Equal(x, mover.transform.position.x);
 	}
+
+	[Fact]
+	public void TheUpperTierLetsTheFrogUpFromBelowAndScoresWhenLandedOn()
+	{
+		GameManager manager = Game.Value;
+		typeof(GameManager).GetField("m_shown_angle_tutorial", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(manager, true);
+		TieredPlatformController tiered = dropFrogOn<TieredPlatformController>(manager.m_tiered_platform_pool, 600f, false);
+		Collider2D tier = tiered.m_tier_obj.GetComponent<Collider2D>();
+		PlayerController frog = UnityEngine.Object.FindObjectOfType<PlayerController>();
+		run(0.1f);
+		Assert.False(tier.enabled);
+
+		int score = manager.Score;
+		frog.transform.position = new Vector3(tier.transform.position.x, tier.bounds.max.y + 0.5f, 0);
+		frog.rigidbody2D.velocity = Vector2.zero;
+		run(1);
+		Assert.True(tier.enabled);
+		Assert.True(tiered.m_used);
+		Assert.Equal(score + 1, manager.Score);
+	}
 }
