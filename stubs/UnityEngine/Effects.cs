@@ -17,10 +17,7 @@ namespace UnityEngine
 		public bool loop;
 		public float volume = 1f;
 		public float pitch = 1f;
-		public bool isPlaying { get; private set; }
-		public void Play() { isPlaying = true; }
-		public void Stop() { isPlaying = false; }
-		public void Pause() { isPlaying = false; }
+		public void Play() { }
 		public void PlayOneShot(AudioClip clip) { }
 		public void PlayOneShot(AudioClip clip, float volumeScale) { }
 	}
@@ -31,23 +28,15 @@ namespace UnityEngine
 		public void SetBool(string name, bool value) { m_values[name] = value; }
 		public void SetInteger(string name, int value) { m_values[name] = value; }
 		public void SetFloat(string name, float value) { m_values[name] = value; }
-		public void SetTrigger(string name) { m_values[name] = true; }
-		public bool GetBool(string name) { object v; return m_values.TryGetValue(name, out v) && v is bool && (bool)v; }
 	}
 
-	public class Animation : Behaviour
-	{
-		public bool Play() { return true; }
-	}
+	public class Animation : Behaviour { }
 
 	public class ParticleSystem : Component
 	{
 		public bool enableEmission = true;
 		public Color startColor = Color.white;
-		public bool isPlaying { get; private set; }
-		public void Play() { isPlaying = true; }
-		public void Stop() { isPlaying = false; }
-		public void Emit(int count) { }
+		public void Play() { }
 	}
 
 	public class GUIText : Behaviour

@@ -78,7 +78,6 @@ namespace UnityEngine
 		public float angle;
 		Quaternion(float angle) { this.angle = angle; }
 		public static Quaternion identity { get { return new Quaternion(0); } }
-		public Vector3 eulerAngles { get { return new Vector3(0, 0, Mathf.Repeat(angle, 360f)); } }
 		public static Quaternion Euler(Vector3 euler) { return new Quaternion(euler.z); }
 		public static Quaternion AngleAxis(float angle, Vector3 axis) { return new Quaternion(axis.z < 0 ? -angle : angle); }
 		public static Quaternion Lerp(Quaternion a, Quaternion b, float t) { return new Quaternion(Mathf.LerpAngle(a.angle, b.angle, Mathf.Clamp01(t))); }
@@ -141,10 +140,7 @@ namespace UnityEngine
 		public static float Max(float a, float b) { return a > b ? a : b; }
 		public static int Max(int a, int b) { return a > b ? a : b; }
 		public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
-		public static float Atan(float f) { return (float)Math.Atan(f); }
 		public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
-		public static float Sin(float f) { return (float)Math.Sin(f); }
-		public static float Cos(float f) { return (float)Math.Cos(f); }
 		public static float Ceil(float f) { return (float)Math.Ceiling(f); }
 		public static float Clamp(float v, float min, float max) { return v < min ? min : v > max ? max : v; }
 		public static int Clamp(int v, int min, int max) { return v < min ? min : v > max ? max : v; }

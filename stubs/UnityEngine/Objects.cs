@@ -15,7 +15,6 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public class ContextMenuItemAttribute : Attribute { public ContextMenuItemAttribute(string name, string function) { } }
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public class RequireComponent : Attribute { public RequireComponent(Type type) { } }
 
-	public enum HideFlags { None = 0 }
 	public enum Space { World = 0, Self = 1 }
 
 	public class Object
@@ -265,8 +264,6 @@ namespace UnityEngine
 			get { return m_parent == null ? localRotation : m_parent.rotation * localRotation; }
 			set { localRotation = m_parent == null ? value : Quaternion.AngleAxis(value.angle - m_parent.rotation.angle, Vector3.forward); }
 		}
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-		public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
 		public Vector3 lossyScale { get { return m_parent == null ? localScale : Vector3.Scale(m_parent.lossyScale, localScale); } }
 		public Vector3 right { get { return rotation * Vector3.right; } }
 		public Vector3 up { get { return rotation * Vector3.up; } }
@@ -283,20 +280,11 @@ namespace UnityEngine
 			p = Quaternion.AngleAxis(-localRotation.angle, Vector3.forward) * p;
 			return new Vector3(div(p.x, localScale.x), div(p.y, localScale.y), div(p.z, localScale.z));
 		}
-
-		public void Rotate(Vector3 euler) { Rotate(euler, Space.Self); }
-		public void Rotate(Vector3 euler, Space relativeTo) { localRotation = localRotation * Quaternion.Euler(euler); }
-		public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
-		public void Translate(Vector3 translation, Space relativeTo)
-		{
-			position += relativeTo == Space.World ? translation : rotation * Vector3.Scale(translation, Vector3.one);
-		}
 	}
 
 	public class RectTransform : Transform
 	{
 		public Vector2 sizeDelta;
-		public Vector2 anchoredPosition { get { return localPosition; } set { localPosition = new Vector3(value.x, value.y, localPosition.z); } }
 	}
 
 	public class Behaviour : Component
@@ -313,7 +301,6 @@ namespace UnityEngine
 					Engine.send(this, value ? "OnEnable" : "OnDisable");
 			}
 		}
-		public bool isActiveAndEnabled { get { return m_enabled && gameObject.activeInHierarchy; } }
 	}
 
 	public class YieldInstruction { }
@@ -337,13 +324,7 @@ namespace UnityEngine
 		internal bool m_awoken, m_started;
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.startCoroutine(this, routine); }
-		public Coroutine StartCoroutine(string method) { return StartCoroutine((IEnumerator)Engine.send(this, method)); }
-		public void StopAllCoroutines() { Engine.s_coroutines.RemoveAll(c => c.m_owner == this); }
 		public void Invoke(string method, float time) { Engine.s_invokes.Add(new Engine.Invocation { owner = this, method = method, at = Time.time + time, repeat = -1 }); }
 		public void InvokeRepeating(string method, float time, float repeatRate) { Engine.s_invokes.Add(new Engine.Invocation { owner = this, method = method, at = Time.time + time, repeat = repeatRate }); }
-		public void CancelInvoke() { Engine.s_invokes.RemoveAll(i => i.owner == this); }
-		public void CancelInvoke(string method) { Engine.s_invokes.RemoveAll(i => i.owner == this && i.method == method); }
-		public bool IsInvoking(string method) { return Engine.s_invokes.Any(i => i.owner == this && i.method == method); }
-		public static void print(object message) { Debug.Log(message); }
 	}
 }

@@ -8,8 +8,6 @@ namespace UnityEngine
 {
 	public class PhysicsMaterial2D : Object
 	{
-		public float friction = 0.4f;
-		public float bounciness;
 	}
 
 	public class Rigidbody2D : Component
@@ -71,14 +69,12 @@ namespace UnityEngine
 		public Vector2 point;
 		public Vector2 normal;
 		public Collider2D collider;
-		public Collider2D otherCollider;
 	}
 
 	public class Collision2D
 	{
 		public GameObject gameObject;
 		public Collider2D collider;
-		public Rigidbody2D rigidbody;
 		public Transform transform { get { return gameObject.transform; } }
 		public ContactPoint2D[] contacts;
 	}
@@ -220,8 +216,8 @@ namespace UnityEngine
 
 		static Collision2D collision(Collider2D other, Collider2D self, Vector2 normal)
 		{
-			var point = new ContactPoint2D { normal = normal, collider = other, otherCollider = self, point = self.bounds.center };
-			return new Collision2D { gameObject = other.gameObject, collider = other, rigidbody = other.attachedRigidbody, contacts = new[] { point } };
+			var point = new ContactPoint2D { normal = normal, collider = other, point = self.bounds.center };
+			return new Collision2D { gameObject = other.gameObject, collider = other, contacts = new[] { point } };
 		}
 	}
 }

@@ -32,14 +32,9 @@ namespace UnityEngine
 		}
 	}
 
-	public class Shader : Object { }
-
 	public class Material : Object
 	{
 		public Texture mainTexture;
-		public Color color = Color.white;
-		public Material() { }
-		public Material(Material source) { mainTexture = source.mainTexture; color = source.color; name = source.name; }
 	}
 
 	public class Mesh : Object
@@ -48,13 +43,11 @@ namespace UnityEngine
 		public Vector2[] uv = new Vector2[0];
 		public int[] triangles = new int[0];
 		public void Clear() { vertices = new Vector3[0]; uv = new Vector2[0]; triangles = new int[0]; }
-		public void RecalculateBounds() { }
 	}
 
 	public class MeshFilter : Component
 	{
 		public Mesh mesh;
-		public Mesh sharedMesh { get { return mesh; } set { mesh = value; } }
 	}
 
 	public class Renderer : Component
@@ -64,7 +57,6 @@ namespace UnityEngine
 		public Material material;
 		public Material sharedMaterial { get { return material; } set { material = value; } }
 		public int sortingOrder;
-		public string sortingLayerName = "Default";
 
 		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 
@@ -147,6 +139,5 @@ namespace UnityEngine
 		public Vector3 ViewportToScreenPoint(Vector3 v) { return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z); }
 		public Vector3 ScreenToViewportPoint(Vector3 s) { return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z); }
 		public Vector3 ScreenToWorldPoint(Vector3 s) { return ViewportToWorldPoint(ScreenToViewportPoint(s)); }
-		public Vector3 WorldToScreenPoint(Vector3 w) { return ViewportToScreenPoint(WorldToViewportPoint(w)); }
 	}
 }

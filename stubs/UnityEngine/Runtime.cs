@@ -15,7 +15,6 @@ namespace UnityEngine
 	{
 		public static float time { get; private set; }
 		public static float deltaTime { get; private set; }
-		public static float unscaledDeltaTime { get; private set; }
 		public static float fixedDeltaTime = 0.02f;
 		public static float timeScale = 1f;
 		public static int frameCount { get; private set; }
@@ -25,21 +24,15 @@ namespace UnityEngine
 		internal static void advance(float dt)
 		{
 			frameCount++;
-			unscaledDeltaTime = dt;
 			deltaTime = dt * timeScale;
 			time += deltaTime;
 		}
 		internal static void levelLoaded() { s_level_load_time = time; }
 	}
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-
 	public struct Touch
 	{
-		public int fingerId;
 		public Vector2 position;
-		public TouchPhase phase;
-		public int tapCount;
 	}
 
 	public static class Input
@@ -53,20 +46,17 @@ namespace UnityEngine
 		{
 			s_was_down = s_down;
 			s_down = s_pointer_down;
-			s_touches = s_pending_touches.Select((p, i) => new Touch { fingerId = i, position = p, phase = TouchPhase.Began, tapCount = 1 }).ToArray();
+			s_touches = s_pending_touches.Select(p => new Touch { position = p }).ToArray();
 			s_pending_touches.Clear();
 		}
 
-		public static Vector3 mousePosition { get { return new Vector3(Screen.width / 2f, Screen.height / 2f, 0); } }
 		public static bool GetMouseButton(int button) { return button == 0 && s_down; }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && s_down && !s_was_down; }
 		public static bool GetMouseButtonUp(int button) { return button == 0 && !s_down && s_was_down; }
 		public static bool GetButtonDown(string name) { return name == "Fire1" && GetMouseButtonDown(0); }
 		public static bool GetButtonUp(string name) { return name == "Fire1" && GetMouseButtonUp(0); }
-		public static bool GetButton(string name) { return name == "Fire1" && GetMouseButton(0); }
 		public static int touchCount { get { return s_touches.Length; } }
 		public static Touch[] touches { get { return s_touches; } }
-		public static Touch GetTouch(int index) { return s_touches[index]; }
 	}
 
 	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation, Landscape = LandscapeLeft }
@@ -87,16 +77,12 @@ namespace UnityEngine
 		public float progress { get { return isDone ? 1f : 0.9f; } }
 	}
 
-	public enum RuntimePlatform { Android, IPhonePlayer, LinuxPlayer }
-
 	public static class Application
 	{
 		static AsyncOperation s_pending_level;
 		public static int targetFrameRate = -1;
 		public static bool genuineCheckAvailable { get { return false; } }
 		public static bool genuine { get { return false; } }
-		public static bool isEditor { get { return false; } }
-		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 
 		public static string persistentDataPath
 		{
@@ -125,7 +111,6 @@ namespace UnityEngine
 			op.isDone = true;
 		}
 
-		public static void LoadLevel(string name) { Engine.loadScene(name); }
 		public static void OpenURL(string url) { Console.WriteLine("[url] " + url); }
 
 		public static void CaptureScreenshot(string filename)
@@ -134,7 +119,6 @@ namespace UnityEngine
 			File.WriteAllBytes(path, Png.Blank(Screen.width, Screen.height));
 		}
 
-		public static void Quit() { UnityHost.Quit(); }
 	}
 
 	// Only what a placeholder needs: a blank PNG's bytes, and a PNG's size.
@@ -210,11 +194,8 @@ namespace UnityEngine
 		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int defaultValue) { int v; return int.TryParse(GetString(key, null), out v) ? v : defaultValue; }
 		public static bool HasKey(string key) { return values.ContainsKey(key); }
-		public static void DeleteKey(string key) { values.Remove(key); }
 		public static void DeleteAll() { values.Clear(); }
 		public static void Save() { File.WriteAllText(file, JsonSerializer.Serialize(values)); }
-		// Forgets what was loaded, so that the next read loads the file again (a new start).
-		internal static void reload() { s_values = null; }
 	}
 
 	public static class Resources
@@ -234,7 +215,6 @@ namespace UnityEngine
 	{
 		public static bool isDebugBuild { get { return UnityHost.DevelopmentBuild; } }
 		public static void Log(object message) { Console.WriteLine("[log] " + message); }
-		public static void LogWarning(object message) { Console.WriteLine("[log] warning: " + message); }
 		public static void LogError(object message) { Console.WriteLine("[log] error: " + message); }
 		public static void LogException(Exception e) { Console.WriteLine("[log] exception: " + e); }
 	}

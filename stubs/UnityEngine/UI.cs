@@ -10,7 +10,6 @@ namespace UnityEngine
 	{
 		public float alpha = 1f;
 		public bool interactable = true;
-		public bool blocksRaycasts = true;
 	}
 }
 
@@ -20,7 +19,6 @@ namespace UnityEngine.Events
 	{
 		List<Action> m_listeners = new List<Action>();
 		public void AddListener(Action call) { m_listeners.Add(call); }
-		public void RemoveAllListeners() { m_listeners.Clear(); }
 		public void Invoke() { foreach (Action a in m_listeners.ToArray()) a(); }
 	}
 
@@ -28,7 +26,6 @@ namespace UnityEngine.Events
 	{
 		List<Action<T>> m_listeners = new List<Action<T>>();
 		public void AddListener(Action<T> call) { m_listeners.Add(call); }
-		public void RemoveAllListeners() { m_listeners.Clear(); }
 		public void Invoke(T value) { foreach (Action<T> a in m_listeners.ToArray()) a(value); }
 	}
 }
@@ -52,13 +49,11 @@ namespace UnityEngine.UI
 	public class Image : Graphic
 	{
 		public Sprite sprite;
-		public float fillAmount = 1f;
 	}
 
 	public class Selectable : MonoBehaviour
 	{
 		public bool interactable = true;
-		public bool IsInteractable() { return interactable; }
 	}
 
 	public class Button : Selectable
