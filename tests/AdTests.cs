@@ -6,7 +6,6 @@ using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
-using System.Runtime.Loader;
 using System.Text;
 using System.Text.Json;
 using System.Threading;
@@ -194,7 +193,7 @@ public class AdTests
 	// Runs the named method of this class in a fresh copy of the game and of this class.
 	static void fresh(string method)
 	{
-		var context = new FreshContext();
+		var context = new Play.GameContext("Bounce", typeof(AdTests).Assembly.GetName().Name);
 		try
 		{
 			Assembly tests = context.LoadFromAssemblyName(typeof(AdTests).Assembly.GetName());
@@ -202,17 +201,5 @@ public class AdTests
 		}
 		catch (TargetInvocationException e) { ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
 		finally { context.Unload(); }
-	}
-
-	class FreshContext : AssemblyLoadContext
-	{
-		public FreshContext() : base(isCollectible: true) { }
-
-		protected override Assembly Load(AssemblyName name)
-		{
-			if (name.Name != "Bounce" && name.Name != typeof(AdTests).Assembly.GetName().Name)
-				return null;
-			return LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, name.Name + ".dll"));
-		}
 	}
 }

@@ -1,23 +1,11 @@
-using System;
-using System.Text;
-using System.Text.RegularExpressions;
-using NordeVex.Encryption;
-using UnityEngine;
 using Xunit;
 
 // Jobs 5 to 8, 10 and 11: tutorial, scarab combo, gems, and the two ways to revive.
 public class GameplayTests
 {
-	// A save folder holding the given gems and best score, written by the game's own encrypted prefs.
 	static string saved(int gems, int best = 0)
 	{
-		string data = Play.NewDataFolder();
-		Environment.SetEnvironmentVariable("BOUNCE_DATA", data);
-		Encryption.SetToken(SetupScreenController.GAME_ID + "|YOUR_ENCRYPTION_TOKEN");
-		Encryption.WriteEncrypted(GameManager.PREFS_GEM_COUNT, gems.ToString());
-		Encryption.WriteEncrypted(GameManager.PREFS_BEST_SCORE, best.ToString());
-		PlayerPrefs.Save();
-		return data;
+		return Play.Saved(GameManager.PREFS_GEM_COUNT, gems.ToString(), GameManager.PREFS_BEST_SCORE, best.ToString());
 	}
 
 	[Fact]

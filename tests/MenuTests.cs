@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
-using NordeVex.Encryption;
 using UnityEngine;
 using Xunit;
 
@@ -163,14 +162,7 @@ public class MenuTests
 	[Fact]
 	public void SavedShopIndexWrapsAndAnOwnedFezShowsNeitherPriceNorBuyButton()
 	{
-		string data = Play.NewDataFolder();
-		Environment.SetEnvironmentVariable("BOUNCE_DATA", data);
-		PlayerPrefs.DeleteAll();
-		Encryption.SetToken(SetupScreenController.GAME_ID + "|YOUR_ENCRYPTION_TOKEN");
-		Encryption.WriteEncrypted("shopIndex", "33");
-		Encryption.WriteEncrypted("Super Fez", "true");
-		PlayerPrefs.Save();
-		PlayerPrefs.DeleteAll();
+		string data = Play.Saved("shopIndex", "33", "Super Fez", "true");
 
 		string output = Play.Run(Play.Start + "state\nclick Shop\nwait 0.5\nstate\nclick BuyWithCash\nclick BuyItem\n", data, online: false);
 		Assert.Contains("state=PREGAME score=- combo=- gems=0 best=- panels=Title shop=- cost=- hat=FEZ", output);

@@ -22,6 +22,21 @@ public static class Play
 		return dir;
 	}
 
+	/// <summary>A new save folder holding the given keys and values, written as the game writes
+	/// them (its encrypted prefs, with the token the loading screen sets).</summary>
+	public static string Saved(params string[] keysAndValues)
+	{
+		string data = NewDataFolder();
+		Environment.SetEnvironmentVariable("BOUNCE_DATA", data);
+		UnityEngine.PlayerPrefs.DeleteAll();
+		NordeVex.Encryption.Encryption.SetToken(SetupScreenController.GAME_ID + "|YOUR_ENCRYPTION_TOKEN");
+		for (int i = 0; i < keysAndValues.Length; i += 2)
+			NordeVex.Encryption.Encryption.WriteEncrypted(keysAndValues[i], keysAndValues[i + 1]);
+		UnityEngine.PlayerPrefs.Save();
+		UnityEngine.PlayerPrefs.DeleteAll();
+		return data;
+	}
+
 	/// <summary>Seeds the game and closes the promo on the loading screen.</summary>
 	public const string Start = "seed 1\nwait 1\ntouch 900 540\nwait 1\n";
 
@@ -82,7 +97,7 @@ public static class Play
 	/// Other TestSwitches are set as "Name=Value", e.g. "RewardedVideo=Skipped".</summary>
 	public static string RunPaid(string script, string data = null, params string[] switches)
 	{
-		var context = new GameContext();
+		var context = new GameContext("Bounce", "Example");
 		TextReader input = Console.In;
 		TextWriter output = Console.Out;
 		var captured = new StringWriter();
@@ -148,13 +163,15 @@ public static class Play
 		public void Dispose() { undo(); }
 	}
 
-	class GameContext : AssemblyLoadContext
+	/// <summary>A load context with fresh copies of the named assemblies (and so of their statics).</summary>
+	internal class GameContext : AssemblyLoadContext
 	{
-		public GameContext() : base(isCollectible: true) { }
+		readonly string[] m_fresh;
+		public GameContext(params string[] fresh) : base(isCollectible: true) { m_fresh = fresh; }
 
 		protected override Assembly Load(AssemblyName name)
 		{
-			if (name.Name != "Bounce" && name.Name != "Example")
+			if (Array.IndexOf(m_fresh, name.Name) < 0)
 				return null;
 			return LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, name.Name + ".dll"));
 		}
