@@ -97,21 +97,19 @@ public class BounceAchievementManager : GameStateListener {
 
 	public void reportTutorialComplete() {
 		if (!m_tutorial_complete) {
-			// The result callback is empty, and the flag below is set whether or not the report
-			// succeeded.
+			// The flag is set only once the report succeeded, so a failed one is made again later.
 			Social.ReportProgress(ACHIEVEMENT_TUTORIAL_ID, 100.0f, (bool success) => {
+				m_tutorial_complete = m_tutorial_complete || success;
 			});
 		}
-		// Set outside the check, so later calls do nothing.
-		m_tutorial_complete = true;
 	}
 
 	public void reportZeroScoreComplete() {
 		if (!m_zero_score_complete) {
 			Social.ReportProgress(ACHIEVEMENT_ZERO_SCORE_ID, 100.0f, (bool success) => {
+				m_zero_score_complete = m_zero_score_complete || success;
 			});
 		}
-		m_zero_score_complete = true;
 	}
 
 	public void reportHighScore(int score) {
@@ -119,38 +117,36 @@ public class BounceAchievementManager : GameStateListener {
 		// the flag untouched.
 		if (!m_high_score_complete && score > m_high_score_requirement) {
 			Social.ReportProgress(ACHIEVEMENT_HIGH_SCORE_ID, 100.0f, (bool success) => {
+				m_high_score_complete = m_high_score_complete || success;
 			});
-			// Set only inside the branch, unlike the unconditional flags, because only a
-			// qualifying score completes it.
-			m_high_score_complete = true;
 		}
 	}
 
 	public void reportHighCombo(int combo) {
 		if (!m_high_combo_complete && combo > m_high_combo_requirement) {
 			Social.ReportProgress(ACHIEVEMENT_HIGH_COMBO_ID, 100.0f, (bool success) => {
+				m_high_combo_complete = m_high_combo_complete || success;
 			});
-			m_high_combo_complete = true;
 		}
 	}
 
 	public void reportHatComplete() {
 		if (!m_hat_complete) {
 			Social.ReportProgress(ACHIEVEMENT_HAT_ID, 100.0f, (bool success) => {
+				m_hat_complete = m_hat_complete || success;
 			});
 		}
-		m_hat_complete = true;
 	}
 
 	public void incrementDeaths() {
 		// After completion the counter is frozen at the value that met the requirement.
 		if (!m_high_deaths_complete) {
 			m_high_deaths_value++;
-			// Example: stored value 49 and requirement 50; this call raises it to 50, sets the
-			// flag and reports once.
+			// Example: stored value 49 and requirement 50; this call raises it to 50 and reports,
+			// and the flag is set once a report succeeds.
 			if (m_high_deaths_value >= m_high_deaths_requirement){
-				m_high_deaths_complete = true;
 				Social.ReportProgress(ACHIEVEMENT_HIGH_DEATHS_ID, 100.0f, (bool success) => {
+					m_high_deaths_complete = m_high_deaths_complete || success;
 				});
 			}
 		}
@@ -159,17 +155,17 @@ public class BounceAchievementManager : GameStateListener {
 	public void reportBurnedComplete() {
 		if (!m_burned_complete) {
 			Social.ReportProgress(ACHIEVEMENT_BURNED_ID, 100.0f, (bool success) => {
+				m_burned_complete = m_burned_complete || success;
 			});
 		}
-		m_burned_complete = true;
 	}
 
 	public void reportRoofComplete() {
 		if (!m_roof_complete) {
 			Social.ReportProgress(ACHIEVEMENT_ROOF_ID, 100.0f, (bool success) => {
+				m_roof_complete = m_roof_complete || success;
 			});
 		}
-		m_roof_complete = true;
 	}
 
 	/// <summary>

@@ -122,9 +122,11 @@ public class CreepingWall : GameStateListener
 	public override void OnGameOver ()
 	{
 		base.OnGameOver ();
+		StopAllCoroutines ();
 		transform.position = m_start_position;
 		m_running = false;
 		m_locked = true;
+		m_resetting = false;
 		m_time = 0;
 		m_danger_target_volume = 0;
 	}

@@ -390,7 +390,7 @@ public class GameManager : GameControllerBase
 		m_gem_countdown--;
 		if (m_gem_countdown <= 0)
 		{
-			m_gem_countdown = Random.Range(m_gem_countdown_max, m_gem_countdown_min);
+			m_gem_countdown = Random.Range(m_gem_countdown_min, m_gem_countdown_max);
 			float roll = m_gem_weight_total;
 			if (m_spawn_count < m_gem_weight_total)
 				roll = Random.Range(m_spawn_count, m_gem_weight_total);
@@ -631,6 +631,7 @@ public class GameManager : GameControllerBase
 		if (m_score > m_best_score)
 		{
 			m_best_score = m_score;
+			Encryption.WriteEncrypted(PREFS_BEST_SCORE, m_best_score.ToString());
 			//Determine if app rate needs to be shown
 			if (m_best_score > 50 && m_rate_manager.isRatePromptTime()) {
 				m_rate_manager.showRatePopup(false);

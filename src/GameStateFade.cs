@@ -44,7 +44,7 @@ public class GameStateFade : GameStateListener
 	
 	void Update()
 	{
-		if (m_target_fade == m_prev_fade || m_time >= m_fade_time)
+		if (m_target_fade == m_prev_fade || m_time > m_fade_time)
 			return;
 
 		m_time += Time.deltaTime;

@@ -102,7 +102,7 @@ public class GameStatePosition : GameStateListener
 
 	void Update()
 	{
-		setPosition(Vector3.SmoothDamp(transform.position,convertPosition(m_destination),ref m_velocity,m_smooth_time),m_space);
+		setPosition(Vector3.SmoothDamp(m_space == Space.Self ? transform.localPosition : transform.position,convertPosition(m_destination),ref m_velocity,m_smooth_time),m_space);
 	}
 	
 	public override void OnGameLoad()

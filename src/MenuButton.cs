@@ -58,11 +58,11 @@ public abstract class MenuButton : MonoBehaviour
             bumpUp();
             m_sprite_renderer.sprite = m_up;
         }
-        m_locked = locked;
-        if (m_locked)
+        if (locked && !m_locked)
         {
             bumpDown();
             m_sprite_renderer.sprite = m_down;
         }
+        m_locked = locked;
     }
 }

@@ -116,6 +116,13 @@ public class ParallaxDecalManager : GameStateListener, IParallaxCameraListener {
 			}
 		}
 
+		// Every decal of a pool that does not grow is in use: leave a gap instead.
+		if (spawn_object == null)
+		{
+			m_active_spawn_line.x += Random.Range(m_min_horizontal_gap, m_max_horizontal_gap);
+			return;
+		}
+
 		poolable_object = spawn_object.GetComponent<BouncePoolableObject>();
 
 		spawn_object.SetActive(true);

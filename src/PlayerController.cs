@@ -456,14 +456,14 @@ public class PlayerController : GameStateListener {
             m_achievements.incrementDeaths();
 
             for (int i = 0; i < JUMP_PREDICT_COUNT; i++) m_jump_predict[i].hide();
+
+            m_google_analytics.LogEvent("Gameplay", "PlayerDeath", source.ToString(), GameManager.Instance.Score);
+
+            m_google_analytics.LogEvent("Gameplay", "Player Death", "Death Source", (int) source);
+            m_google_analytics.LogEvent("Gameplay", "Player Death", "Score", GameManager.Instance.Score);
+            m_google_analytics.LogEvent("Gameplay", "Player Death", "Scarab Combo", GameManager.Instance.Combo);
         }
         m_running = false;
-
-        m_google_analytics.LogEvent("Gameplay", "PlayerDeath", source.ToString(), GameManager.Instance.Score);
-
-        m_google_analytics.LogEvent("Gameplay", "Player Death", "Death Source", (int) source);
-        m_google_analytics.LogEvent("Gameplay", "Player Death", "Score", GameManager.Instance.Score);
-        m_google_analytics.LogEvent("Gameplay", "Player Death", "Scarab Combo", GameManager.Instance.Combo);
     }
 
     private void jump() {

@@ -27,6 +27,8 @@ public class PlayerJumpPredict : PoolableObject {
 	{
 		base.setup();
 		m_fading = false;
+		m_time = 0;
+		m_hiding = false;
 		m_visible_color = new Color(1, 1, 1, 0.6f);
 		m_renderer.color = m_visible_color;
 	}
@@ -90,7 +92,7 @@ public class PlayerJumpPredict : PoolableObject {
 			transform.position = position;
 
 			// Calculating angle
-			float fake_time = offset_time + 0.001f;
+			float fake_time = 0.001f;
 			Vector3 fake_position = position + velocity * fake_time + acceleration * fake_time * fake_time / 2;
 			transform.rotation = Quaternion.AngleAxis(-Mathf.Atan2(fake_position.x - position.x, fake_position.y - position.y) * 180 / Mathf.PI + 90, Vector3.forward);
 		}

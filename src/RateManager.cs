@@ -98,7 +98,7 @@ public class RateManager : MonoBehaviour
 
 	public bool isRatePromptTime()
 	{
-		return DateTime.Now.Ticks - m_last_prompt > m_rate_interval;
+		return m_rate_value != PRESSED_RATE && DateTime.Now.Ticks - m_last_prompt > m_rate_interval;
 	}
 
 	private void recordPromptTime()

@@ -86,6 +86,7 @@ public class SetupScreenController : MonoBehaviour
 
 	private void OnDestroy() {
 		IAPStoreFront.init_completed -= onStoreInitComplete;
+		CrossAppPromo.promo_finished -= promoFinished;
 	}
 
 	private void onStoreInitComplete() {

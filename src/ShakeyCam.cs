@@ -47,8 +47,8 @@ public class ShakeyCam : MonoBehaviour {
 			m_shake_time = time;
 		}
 
-		// The intensity only grows; nothing lowers it back to 0.15 after a shake.
-		if (intensity > m_shake_intensity) {
+		// A new shake takes its own intensity; one that overlaps a running shake only raises it.
+		if (intensity > m_shake_intensity || !m_shaking) {
 			m_shake_intensity = intensity;
 		}
 

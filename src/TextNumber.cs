@@ -216,8 +216,9 @@ public class TextNumber : MonoBehaviour
     private void releaseChildren()
     {
         //release any existing child gameObjects
-        foreach (Transform child in transform)
+        for (int i = transform.childCount - 1; i >= 0; i--)
         {
+            Transform child = transform.GetChild(i);
             if (child.gameObject != null)
             {
                 child.gameObject.SetActive(false);

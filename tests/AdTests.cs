@@ -43,6 +43,23 @@ public class AdTests
 	[Fact]
 	public void IterativeInterstitialShowsOnTheNthCallRetriesUntilShownAndCountsAgainAfterAReset() { fresh(nameof(iterativeCounting)); }
 
+	// A promo that is no object, lacks a key or has a time that is no whole number is not shown, and
+	// the game opens. (The in-process run has the store paid, which does not matter here.)
+	[Fact]
+	public void AMalformedPromoIsNotShownAndTheGameStillOpens()
+	{
+		using (var server = new FakeServer())
+		using (Play.Proxy(server.Address))
+			foreach (string promo in new[] { "\"soon\"", "{\"url\":\"http://promo.studio.example/promo.png\",\"time\":1}",
+				"{\"url\":\"http://promo.studio.example/promo.png\",\"ex_ico_url\":null,\"store\":null,\"time\":1.5}" })
+			{
+				server.Answer = "{\"promo\":" + promo + "}";
+				string output = Play.RunPaid("wait 1\nstate\n");
+				Assert.Contains("[scene] Game", output);
+				Assert.DoesNotContain("panels=Promo", output);
+			}
+	}
+
 	static void settingsFallbacks()
 	{
 		string[] defaults = Array.ConvertAll(Settings.Defaults, text => JsonSerializer.Serialize(Json.Deserialize(text)));
@@ -81,6 +98,12 @@ public class AdTests
 		string output = shown(() => Assert.True(new DockyardInterstitialAd(ids).show()));
 		Assert.Contains("[ads] unity ads video shown", output);
 		Assert.DoesNotContain("adcolony video shown", output);
+
+		// A rewarded video leaves the settings it is given whole: AdMob still shows from them after.
+		Settings.Use(null, "{\"ordering\":[\"admob\"],\"admob\":{}}");
+		ids.AdmobAndroidID = "admob";
+		new DockyardRewardInterstitial(ids);
+		Assert.Contains("[ads] admob interstitial shown (admob)", shown(() => Assert.True(new DockyardInterstitialAd(ids).show())));
 
 		// A banner: Apple's is passed over for AdMob's, shown where it is asked.
 		Settings.Use("{\"ordering\":[\"IAD\",3,\"AdMob\"],\"iad\":{},\"admob\":{}}", order);

@@ -18,6 +18,10 @@ public class EncryptionTests
 		Assert.Equal(23, plain);
 		Assert.Equal("23", gems.ToString());
 		Assert.Equal(new ProtectedInt(23), gems);
+
+		// An unassigned one (every field zero) holds 0, as an int does.
+		Assert.Equal(0, (int)default(ProtectedInt));
+		Assert.Equal(5, (int)((new ProtectedInt[1])[0] + 5));
 	}
 
 	[Fact]

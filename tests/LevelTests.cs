@@ -1,27 +1,15 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 // Job 6: level generation and the platform kinds, through the Game scene the host builds and the
-// game's own spawning and physics. It runs in this process: the only Game scene here (the paid
-// tests load their own copies).
+// game's own spawning and physics, in this process (Play.Game); and the decal layers of job 4.
 public class LevelTests
 {
-	static readonly Lazy<GameManager> Game = new Lazy<GameManager>(() =>
-	{
-		TextReader input = Console.In;
-		TextWriter output = Console.Out;
-		Environment.SetEnvironmentVariable("BOUNCE_DATA", Play.NewDataFolder());
-		Console.SetIn(new StringReader("seed 4\nwait 2\n"));
-		Console.SetOut(new StringWriter());
-		try { Assembly.Load("Example").EntryPoint.Invoke(null, new object[] { new string[0] }); }
-		finally { Console.SetIn(input); Console.SetOut(output); }
-		return GameManager.Instance;
-	});
+	static readonly Lazy<GameManager> Game = Play.Game;
 
 	[Fact]
 	public void ZonesChangeByWeightAndSpawnEveryPlatformKind()
@@ -145,5 +133,31 @@ public class LevelTests
 		Assert.True(tier.enabled);
 		Assert.True(tiered.m_used);
 		Assert.Equal(score + 1, manager.Score);
+	}
+
+	[Fact]
+	public void ADecalLayerWhosePoolsAreAllInUseLeavesAGap()
+	{
+		_ = Game.Value;
+		ParallaxDecalManager decals = UnityEngine.Object.FindObjectOfType<ParallaxDecalManager>();
+		var taken = new List<GameObject>();
+		foreach (ObjectPool pool in decals.m_decal_pools)
+		{
+			pool.m_grows = false;
+			for (GameObject decal = pool.getObject(); decal != null; decal = pool.getObject())
+			{
+				decal.SetActive(true);
+				taken.Add(decal);
+			}
+		}
+		FieldInfo line = typeof(ParallaxDecalManager).GetField("m_active_spawn_line", BindingFlags.Instance | BindingFlags.NonPublic);
+		float x = ((Vector3)line.GetValue(decals)).x;
+		try { typeof(ParallaxDecalManager).GetMethod("spawnObjects", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(decals, null); }
+		finally
+		{
+			foreach (ObjectPool pool in decals.m_decal_pools) pool.m_grows = true;
+			foreach (GameObject decal in taken) decal.SetActive(false);
+		}
+		Assert.True(((Vector3)line.GetValue(decals)).x > x);
 	}
 }

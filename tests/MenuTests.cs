@@ -1,9 +1,11 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using System.Text.RegularExpressions;
 using UnityEngine;
+using UnityEngine.SocialPlatforms;
 using Xunit;
 
 // Jobs 13 to 21: the hat shop, gem shop, ad removal, settings, leaderboard, share, rate dialog,
@@ -179,6 +181,23 @@ public class MenuTests
 		GemShopController shop = holder.AddComponent<GemShopController>();
 		Assert.Throws<IndexOutOfRangeException>(() => shop.purchaseGems(4));
 		Assert.Throws<IndexOutOfRangeException>(() => shop.purchaseGems(-1));
+	}
+
+	// A hat bought while nobody is signed in: the report fails, so the achievement stays unearned
+	// (and unsaved) until a later report succeeds.
+	[Fact]
+	public void AnAchievementCountsAsEarnedOnlyOnceItsReportSucceeded()
+	{
+		BounceAchievementManager achievements = Play.Game.Value.m_achievements;
+		FieldInfo earned = typeof(BounceAchievementManager).GetField("m_hat_complete", BindingFlags.Instance | BindingFlags.NonPublic);
+		ISocialPlatform signedIn = Social.Active;
+		Social.Active = null;
+		try { achievements.reportHatComplete(); }
+		finally { Social.Active = signedIn; }
+		Assert.False((bool)earned.GetValue(achievements));
+
+		achievements.reportHatComplete();
+		Assert.True((bool)earned.GetValue(achievements));
 	}
 
 	static RateManager rateManager(RateManager.RateInterval interval, long custom)

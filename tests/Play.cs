@@ -40,11 +40,11 @@ public static class Play
 	/// <summary>Seeds the game and closes the promo on the loading screen.</summary>
 	public const string Start = "seed 1\nwait 1\ntouch 900 540\nwait 1\n";
 
-	/// <summary>Taps every half second: the frog is pushed forward in the air.</summary>
-	public static string Taps(int count)
+	/// <summary>Taps every half second (or as often as asked): the frog is pushed forward in the air.</summary>
+	public static string Taps(int count, float every = 0.5f)
 	{
 		var script = new System.Text.StringBuilder();
-		for (int i = 0; i < count; i++) script.Append("wait 0.5\ntap\n");
+		for (int i = 0; i < count; i++) script.Append("wait " + every.ToString(System.Globalization.CultureInfo.InvariantCulture) + "\ntap\n");
 		return script.ToString();
 	}
 
@@ -97,13 +97,8 @@ public static class Play
 	/// Other TestSwitches are set as "Name=Value", e.g. "RewardedVideo=Skipped".</summary>
 	public static string RunPaid(string script, string data = null, params string[] switches)
 	{
-		var context = new GameContext("Bounce", "Example");
-		TextReader input = Console.In;
-		TextWriter output = Console.Out;
-		var captured = new StringWriter();
-		try
+		return runInProcess(new StringReader(script), data, game =>
 		{
-			Assembly game = context.LoadFromAssemblyName(new AssemblyName("Bounce"));
 			Type testSwitches = game.GetType("Bounce.StandIns.TestSwitches");
 			testSwitches.GetField("PurchasesPaid").SetValue(null, true);
 			foreach (string[] pair in Array.ConvertAll(switches, s => s.Split('=')))
@@ -111,10 +106,37 @@ public static class Play
 				FieldInfo field = testSwitches.GetField(pair[0]);
 				field.SetValue(null, field.FieldType.IsEnum ? Enum.Parse(field.FieldType, pair[1]) : Convert.ChangeType(pair[1], field.FieldType));
 			}
+		}, null);
+	}
+
+	/// <summary>Runs the example in this process until the script ends and then kills it, as the
+	/// system kills an app in the background: it never quits, so nothing more is saved. Gives the
+	/// value that the game's saved data (its encrypted prefs) holds for the key at that moment.</summary>
+	public static string Killed(string script, string key, out string saved)
+	{
+		string value = null;
+		string output = runInProcess(new KilledAtEnd(script), null, game => { }, game =>
+			value = (string)game.GetType("NordeVex.Encryption.Encryption").GetMethod("ReadEncrypted").MakeGenericMethod(typeof(string)).Invoke(null, new object[] { key, null }));
+		saved = value;
+		return output;
+	}
+
+	static string runInProcess(TextReader script, string data, Action<Assembly> before, Action<Assembly> after)
+	{
+		var context = new GameContext("Bounce", "Example");
+		TextReader input = Console.In;
+		TextWriter output = Console.Out;
+		var captured = new StringWriter();
+		try
+		{
+			Assembly game = context.LoadFromAssemblyName(new AssemblyName("Bounce"));
+			before(game);
 			Environment.SetEnvironmentVariable("BOUNCE_DATA", data ?? NewDataFolder());
-			Console.SetIn(new StringReader(script));
+			Console.SetIn(script);
 			Console.SetOut(captured);
-			context.LoadFromAssemblyName(new AssemblyName("Example")).EntryPoint.Invoke(null, new object[] { new string[0] });
+			try { context.LoadFromAssemblyName(new AssemblyName("Example")).EntryPoint.Invoke(null, new object[] { new string[0] }); }
+			catch (TargetInvocationException e) when (e.InnerException is KilledAtEnd.Kill) { }
+			after?.Invoke(game);
 		}
 		finally
 		{
@@ -124,6 +146,28 @@ public static class Play
 		}
 		return captured.ToString();
 	}
+
+	// Input that kills the app at its end instead of letting the host quit.
+	class KilledAtEnd : StringReader
+	{
+		public class Kill : Exception { }
+		public KilledAtEnd(string script) : base(script) { }
+		public override string ReadLine() { return base.ReadLine() ?? throw new Kill(); }
+	}
+
+	/// <summary>The Game scene as the host builds it, in this process (the only one here: the
+	/// in-process runs load their own copies), for tests of the game's rules.</summary>
+	public static readonly Lazy<GameManager> Game = new Lazy<GameManager>(() =>
+	{
+		TextReader input = Console.In;
+		TextWriter output = Console.Out;
+		Environment.SetEnvironmentVariable("BOUNCE_DATA", NewDataFolder());
+		Console.SetIn(new StringReader("seed 4\nwait 2\n"));
+		Console.SetOut(new StringWriter());
+		try { Assembly.Load("Example").EntryPoint.Invoke(null, new object[] { new string[0] }); }
+		finally { Console.SetIn(input); Console.SetOut(output); }
+		return GameManager.Instance;
+	});
 
 	/// <summary>Points this process's web requests at a proxy until disposed. http_proxy alone is not
 	/// enough in-process: HttpClient.DefaultProxy and WebRequest.DefaultWebProxy read it once per

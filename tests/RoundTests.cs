@@ -8,7 +8,7 @@ public class RoundTests
 	[Fact]
 	public void PlayingScoresEachNewPlatformLandedOn()
 	{
-		string output = Play.Run(Play.Start + "click Play\nwait 1\nstate\n" + Play.Taps(20) + "state\n");
+		string output = Play.Run(Play.Start + "click Play\nwait 1\nstate\n" + Play.Taps(20, 0.4f) + "state\n");
 		Assert.Contains("[state] RUNNING", output);
 		Assert.Contains("screen: state=RUNNING score=0", output);
 		Assert.True(Play.Value(output, "score", true) > 1, output);
@@ -22,6 +22,16 @@ public class RoundTests
 		Assert.Matches("state=PAUSED .*panels=[^ ]*Revive", output);
 		Assert.Contains("[state] GAME_OVER", output);
 		Assert.Matches("state=GAME_OVER score=\\d+ combo=- gems=\\d+ best=\\d+ panels=Title", output);
+	}
+
+	[Fact]
+	public void GameOverSavesANewBestScoreBeforeAnyQuit()
+	{
+		string saved;
+		string output = Play.Killed(Play.Start + Play.Round("NoThanks") + "state\n", GameManager.PREFS_BEST_SCORE, out saved);
+		int best = Play.Value(output, "best", true);
+		Assert.True(best > 0, output);
+		Assert.Equal(best.ToString(), saved);
 	}
 
 	[Fact]

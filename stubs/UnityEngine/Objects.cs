@@ -324,6 +324,7 @@ namespace UnityEngine
 		internal bool m_awoken, m_started;
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.startCoroutine(this, routine); }
+		public void StopAllCoroutines() { Engine.s_coroutines.RemoveAll(co => co.m_owner == this); }
 		public void Invoke(string method, float time) { Engine.s_invokes.Add(new Engine.Invocation { owner = this, method = method, at = Time.time + time, repeat = -1 }); }
 		public void InvokeRepeating(string method, float time, float repeatRate) { Engine.s_invokes.Add(new Engine.Invocation { owner = this, method = method, at = Time.time + time, repeat = repeatRate }); }
 	}

@@ -1,6 +1,6 @@
-// Stand-in for the Unity engine's runtime services: Time, Input, Screen, Application (scene
-// switching, URLs, screenshots), PlayerPrefs kept in a file, Resources loaded from PNG files,
-// Debug, WWW and WWWForm over .NET's HttpClient (which honours http_proxy).
+// Stand-in for the Unity engine's runtime services: Time, Input, Screen, Application (the game runs
+// as on Android; scene switching, URLs, screenshots), PlayerPrefs kept in a file, Resources loaded
+// from PNG files, Debug, WWW and WWWForm over .NET's HttpClient (which honours http_proxy).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -77,10 +77,13 @@ namespace UnityEngine
 		public float progress { get { return isDone ? 1f : 0.9f; } }
 	}
 
+	public enum RuntimePlatform { Android, IPhonePlayer }
+
 	public static class Application
 	{
 		static AsyncOperation s_pending_level;
 		public static int targetFrameRate = -1;
+		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		public static bool genuineCheckAvailable { get { return false; } }
 		public static bool genuine { get { return false; } }
 

@@ -1,4 +1,5 @@
 using NordeVex.Ads.Settings;
+using UnityEngine;
 
 namespace NordeVex.Ads
 {
@@ -23,7 +24,7 @@ namespace NordeVex.Ads
         {
             get
             {
-                return AdmobAndroidID;
+                return Application.platform == RuntimePlatform.IPhonePlayer ? AdmobIOSID : AdmobAndroidID;
             }
         }
 

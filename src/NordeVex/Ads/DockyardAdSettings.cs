@@ -68,7 +68,10 @@ namespace NordeVex.Ads
                 yield break;
             }
 
-            if (hasConnection())
+            WWW connection = new WWW(TEST_URL);
+            yield return connection;
+
+            if (String.IsNullOrEmpty(connection.error))
             {
                 HasNetworkConnection = true;
                 WWWForm form = new WWWForm();
@@ -128,7 +131,10 @@ namespace NordeVex.Ads
                     if (json.ContainsKey(PROMO) && promo != null)
                     {
                         Dictionary<string, object> promo_settings = json[PROMO] as Dictionary<string, object>;
-                        if (promo_settings.ContainsKey("valid") && !(promo_settings["valid"] as bool?).Value)
+                        // A promo that is not an object, lacks a key or has a time that is not a whole
+                        // number is not shown, as one that is not valid.
+                        if (promo_settings == null || !promo_settings.ContainsKey("url") || !promo_settings.ContainsKey("ex_ico_url") || !promo_settings.ContainsKey("store")
+                            || !(promo_settings.ContainsKey("time") && promo_settings["time"] is long) || (promo_settings.ContainsKey("valid") && promo_settings["valid"] as bool? != true))
                         {
                             promo.disable();
                         }

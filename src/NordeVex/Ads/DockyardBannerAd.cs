@@ -125,6 +125,7 @@ namespace NordeVex.Ads
                 return tryShowNext();
             }
             CurrentAd.show();
+            Size = CurrentAd.Size;
             return true;
         }
 

@@ -23,6 +23,8 @@ namespace NordeVex.Ads
 
         public DockyardRewardInterstitial(InterstitialSettings ad_id_details, params string[] rewards)
         {
+            // A copy: the caller's settings keep their providers for other ads.
+            ad_id_details = ad_id_details.clone();
             ad_id_details.HasAppleSupport = false;
             ad_id_details.AdmobAndroidID = null;
             ad_id_details.AdmobIOSID = null;

@@ -9,6 +9,11 @@ namespace NordeVex.Ads {
 		{
 		}
 
+		public InterstitialSettings clone()
+		{
+			return (InterstitialSettings)MemberwiseClone();
+		}
+
 		public bool HasAdmobSupport {
 			get {
 				return AdmobID != null;
@@ -45,7 +50,7 @@ namespace NordeVex.Ads {
 
 		public string AdmobID {
 			get {
-				return AdmobAndroidID;
+				return Application.platform == RuntimePlatform.IPhonePlayer ? AdmobIOSID : AdmobAndroidID;
 			}
 		}
 
@@ -62,7 +67,7 @@ namespace NordeVex.Ads {
 
 		public string UnityGameID {
 			get {
-				return UnityAndroidGameID;
+				return Application.platform == RuntimePlatform.IPhonePlayer ? UnityIOSGameID : UnityAndroidGameID;
 			}
 		}
 
@@ -81,7 +86,7 @@ namespace NordeVex.Ads {
 
 		public string[] AdColonyIDs {
 			get {
-				return AdColonyAndroidIDs;
+				return Application.platform == RuntimePlatform.IPhonePlayer ? AdColonyIOSIDs : AdColonyAndroidIDs;
 			}
 		}
 		public string[] AdColonyAndroidIDs {get;  set;}

@@ -74,7 +74,7 @@ namespace NordeVex.Encryption
 
 		private int getValue()
 		{
-			handleCompromise();
+			m_compromised |= handleCompromise();
 
 			return m_value;
 		}
@@ -89,6 +89,12 @@ namespace NordeVex.Encryption
 		 */
 		
 		private bool handleCompromise( ){
+			// A default-initialized ProtectedInt (every field zero) holds 0, as an int would
+			if( m_value == 0 && m_value_comp == 0 && m_value_rand == 0 && m_value_checksum == 0 ){
+				this = new ProtectedInt(0);
+				return false;
+			}
+
 			// We'll check if value and complement match
 			if( compareValue() ){
 				//That means there were're no changes
@@ -188,7 +194,7 @@ namespace NordeVex.Encryption
 				}
 				else{
 					//if we don't match then we still have a correct value in place so we can update it again, no probs 
-					calculateDefaultValue(0);
+					calculateDefaultValue(m_default_value);
 				}
 			}
 			else if(checkDefaultComp()){
@@ -244,7 +250,7 @@ namespace NordeVex.Encryption
 
         public bool ToBoolean (IFormatProvider provider)
         {
-            return getValue() > 0;
+            return getValue() != 0;
         }
 
         public byte ToByte (IFormatProvider provider)
@@ -544,7 +550,7 @@ namespace NordeVex.Encryption
 		//single
 		public static implicit operator ProtectedInt(long val)
 		{
-			return new ProtectedInt((int)val, default(int));
+			return new ProtectedInt(checked((int)val), default(int));
 		}
 		
 		public static explicit operator long(ProtectedInt val)

@@ -113,6 +113,7 @@ namespace NordeVex.Ads.Interstitial {
 
 			unhookCallbacks();
 
+			m_interstitial.Destroy();
 			m_interstitial = new InterstitialAd(m_ad_id);
 
 			hookupCallbacks();

@@ -67,9 +67,8 @@ namespace NordeVex.Ads.Interstitial {
 			Advertisement.debugLevel = debug_level;
 
 			// UnityAds
-			// Stores the game with the supplied ID. We make the assumption that the
-			// first ID in the array is the Android, the second in the array is the
-			// iOS ID
+			// Stores the game with the supplied ID: the settings pass the game ID of
+			// the platform the game runs on (Android or iOS) first.
 			m_ad_id = ids[0];
 
 			if (!Advertisement.isInitialized) {

@@ -98,13 +98,17 @@ namespace NordeVex.Ads.Interstitial {
 		public override bool show(string ad_id = null) {
 			enforceValidity();
 
+			if (!isLoaded()) {
+				return false;
+			}
+
 			m_reward_item_id = ad_id;
 
 			// Muting sound - bools
 			Vungle.setSoundEnabled(m_sound_enabled);
 
 			Vungle.playAd(m_reward_item_id != null, String.Empty);
-			return Vungle.isAdvertAvailable();
+			return true;
 		}
 
 		public override bool isLoaded (string ad_id = null) {
