@@ -308,7 +308,6 @@ static partial class Scenes
 		cost_display.m_suffix = new int[0];
 		cost_display.m_draw_multiplier = false;
 		cost_display.m_draw_on_start = true;
-		cost_display.m_value = 20;
 		ResumeController resume = Node("ResumeController", null, 0, 0).AddComponent<ResumeController>();
 		resume.m_manager = manager;
 		resume.m_resume_button = resume_button;

@@ -52,6 +52,13 @@ public class GameplayTests
 	}
 
 	[Fact]
+	public void TheReviveScreenShowsTheRespawnCost()
+	{
+		GameManager manager = Play.Game.Value;
+		Assert.Equal(manager.m_respawn_cost, UnityEngine.Object.FindObjectOfType<ResumeController>().m_cost_display.m_value);
+	}
+
+	[Fact]
 	public void ARewardedVideoRevivesTheFrog()
 	{
 		string output = Play.Run(Play.Start + "click Play\n" + Play.Taps(30) + "wait 20\nclick WatchAd\nwait 2\nstate\n");
