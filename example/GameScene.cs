@@ -262,7 +262,7 @@ static partial class Scenes
 		decals.m_min_offset = new Vector3(0, 0, 15);
 		decals.m_max_screen_line = new Vector3(0, 0.8f, 0);
 		decals.m_max_offset = new Vector3(0, 0, 15);
-		decals.m_parallex_value = new Vector3(0.6f, 0, 0);
+		decals.m_parallax_value = new Vector3(0.6f, 0, 0);
 		decals.m_decal_pools = new ObjectPool[] { VinePool(decal_object.transform), TorchPool(decal_object.transform), CrackPool(decal_object.transform) };
 		decals.m_weights = new float[] { 3, 2, 2 };
 		decals.m_min_horizontal_gap = 0.5f;
@@ -420,7 +420,7 @@ static partial class Scenes
 		layer.m_screen_line = new Vector3(0, screen_y, 0);
 		layer.m_spawn_offset = new Vector3(0, 0, 20);
 		layer.m_fill_direction = Vector3.up;
-		layer.m_parallex_value = parallax;
+		layer.m_parallax_value = parallax;
 		layer.m_layer_pool = pool;
 		layer.m_fill_screen = false;
 	}

@@ -144,7 +144,7 @@ static partial class Scenes
 		Bordered(roof, s_stone);
 		roof.AddComponent<CrushingPlatformRoofCollision>();
 		crushing.m_roof_obj = roof;
-		crushing.m_crushing_plaform_clip = Sound("platform_crush");
+		crushing.m_crushing_platform_clip = Sound("platform_crush");
 		return Pool("CrushingPlatformPool", pools, element.gameObject, 6);
 	}
 

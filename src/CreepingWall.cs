@@ -22,7 +22,7 @@ public class CreepingWall : GameStateListener
 
 	public float m_velocity_min = 0.3f;
 	public float m_velocity_max = 1.0f;
-	public float m_velcoity_lerp_time = 20.0f;
+	public float m_velocity_lerp_time = 20.0f;
 	public float m_off_camera_multiplier = 2.0f;
 
 	public bool Halted
@@ -148,8 +148,8 @@ public class CreepingWall : GameStateListener
 
 			float current_velocity = m_velocity_max;
 
-			if (m_time < m_velcoity_lerp_time) {
-				current_velocity = (m_velocity_min) + (m_velocity_max - m_velocity_min) * (m_time / m_velcoity_lerp_time);
+			if (m_time < m_velocity_lerp_time) {
+				current_velocity = (m_velocity_min) + (m_velocity_max - m_velocity_min) * (m_time / m_velocity_lerp_time);
 				m_time += Time.deltaTime;
 			}
 

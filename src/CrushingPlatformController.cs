@@ -15,7 +15,7 @@ public class CrushingPlatformController : PlatformController
 	protected float m_adjusted_roof_min_offset;
 	protected float m_adjusted_roof_max_offset;
 
-	public AudioClip m_crushing_plaform_clip;
+	public AudioClip m_crushing_platform_clip;
 
 	protected override void Update()
 	{
@@ -43,7 +43,7 @@ public class CrushingPlatformController : PlatformController
 				position += (m_adjusted_roof_min_offset - Vector2.Dot(position, m_dir)) * 2 * m_roof_anim_dir;
 				spawnParticles();
 
-				SFXPlayerSingleton.Instance.PlayOneShot(m_crushing_plaform_clip, Random.Range(.3f, .6f));
+				SFXPlayerSingleton.Instance.PlayOneShot(m_crushing_platform_clip, Random.Range(.3f, .6f));
 
 				// Platform has just impacted.  Start the timer for the impact
 				m_moving = false;

@@ -16,7 +16,7 @@ public class ObjectPool : MonoBehaviour {
 		m_pool = new List<GameObject>();
 		for (int i = 0; i < m_pool_amount; ++i)
 		{
-			spawnObect();
+			spawnObject();
 		}
 	}
 
@@ -33,13 +33,13 @@ public class ObjectPool : MonoBehaviour {
 
 		if (m_grows)
 		{
-			return spawnObect();
+			return spawnObject();
 		}
 
 		return null;
 	}
 
-	private GameObject spawnObect()
+	private GameObject spawnObject()
 	{
 		GameObject new_object = (GameObject)Instantiate(m_object);
 		new_object.SetActive(false);

@@ -8,7 +8,7 @@ public class ParallaxDecalManager : GameStateListener, IParallaxCameraListener {
 	public Vector3 m_max_screen_line = Vector3.zero;
 	public Vector3 m_max_offset = Vector3.zero;
 
-	public Vector3 m_parallex_value = Vector3.one;
+	public Vector3 m_parallax_value = Vector3.one;
 	public ObjectPool[] m_decal_pools;
 	public float[] m_weights;
 	public float m_min_horizontal_gap = 0.1f;
@@ -37,18 +37,18 @@ public class ParallaxDecalManager : GameStateListener, IParallaxCameraListener {
 
 	public void onCameraMove(Vector3 movement)
 	{
-		Vector3 parallex_movement = new Vector3(
-			movement.x * m_parallex_value.x,
-			movement.y * m_parallex_value.y,
-			movement.z * m_parallex_value.z);
-		m_active_spawn_line += parallex_movement;
+		Vector3 parallax_movement = new Vector3(
+			movement.x * m_parallax_value.x,
+			movement.y * m_parallax_value.y,
+			movement.z * m_parallax_value.z);
+		m_active_spawn_line += parallax_movement;
 		foreach (ObjectPool pool in m_decal_pools)
 		{
 			foreach (Transform decal in pool.transform)
 			{
 				if (decal.gameObject.activeSelf)
 				{
-					decal.position += parallex_movement;
+					decal.position += parallax_movement;
 				}
 			}
 		}

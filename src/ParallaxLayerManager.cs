@@ -6,7 +6,7 @@ public class ParallaxLayerManager : GameStateListener, IParallaxCameraListener {
 	public Vector3 m_spawn_offset = Vector3.zero;
 	public Vector3 m_fill_direction = Vector3.up;
 
-	public Vector3 m_parallex_value = Vector3.one;
+	public Vector3 m_parallax_value = Vector3.one;
 	public ObjectPool m_layer_pool;
 	public bool m_fill_screen = false;
 
@@ -26,16 +26,16 @@ public class ParallaxLayerManager : GameStateListener, IParallaxCameraListener {
 
 	public void onCameraMove(Vector3 movement)
 	{
-		Vector3 parallex_movement = new Vector3(
-			movement.x * m_parallex_value.x,
-			movement.y * m_parallex_value.y,
-			movement.z * m_parallex_value.z);
-		m_active_spawn_line += parallex_movement;
+		Vector3 parallax_movement = new Vector3(
+			movement.x * m_parallax_value.x,
+			movement.y * m_parallax_value.y,
+			movement.z * m_parallax_value.z);
+		m_active_spawn_line += parallax_movement;
 		foreach (Transform decal in transform)
 		{
 			if (decal.gameObject.activeSelf)
 			{
-				decal.position += parallex_movement;
+				decal.position += parallax_movement;
 			}
 		}
 
@@ -83,16 +83,16 @@ public class ParallaxLayerManager : GameStateListener, IParallaxCameraListener {
 		spawn_object.SetActive(true);
 		m_active_spawn_line.x += poolable_object.getRendererBounds().extents.x;
 		spawn_object.transform.position = m_active_spawn_line;
-		Vector3 fil_line = m_active_spawn_line;
-		fil_line += m_fill_direction * m_layer_pool.m_object.renderer.bounds.size.y;
+		Vector3 fill_line = m_active_spawn_line;
+		fill_line += m_fill_direction * m_layer_pool.m_object.renderer.bounds.size.y;
 
-		while (fil_line.y < m_half_screen.y * 2 && m_fill_screen)
+		while (fill_line.y < m_half_screen.y * 2 && m_fill_screen)
 		{
 			spawn_object = m_layer_pool.getObject();
 			
 			spawn_object.SetActive(true);
-			spawn_object.transform.position = fil_line;
-			fil_line += m_fill_direction * m_layer_pool.m_object.renderer.bounds.size.y;
+			spawn_object.transform.position = fill_line;
+			fill_line += m_fill_direction * m_layer_pool.m_object.renderer.bounds.size.y;
 		}
 
 		m_active_spawn_line.x += poolable_object.getRendererBounds().extents.x;

@@ -81,7 +81,7 @@ public class SetupScreenController : MonoBehaviour
 		m_statue_graphic.transform.position = new Vector3 (Random.Range (-4.3f, 4.3f), m_statue_graphic.transform.position.y, m_statue_graphic.transform.position.z);
 		InvokeRepeating ("updateLoadingText", 0f, 0.25f);
 
-		StartCoroutine (initalizeAdsAndTransition ());
+		StartCoroutine (initializeAdsAndTransition ());
 	}
 
 	private void OnDestroy() {
@@ -101,7 +101,7 @@ public class SetupScreenController : MonoBehaviour
 		m_loading_text.text = m_loading_text_messages [m_loading_text_period_count];
 	}
 
-	private IEnumerator initalizeAdsAndTransition() {
+	private IEnumerator initializeAdsAndTransition() {
 		// Subscribed before the promo init starts, so its finish event is not missed.
 		CrossAppPromo.promo_finished += promoFinished;
 
