@@ -97,14 +97,14 @@ public class BreakingPlatformController : PlatformController
 			ShakeyCam.Instance.shake(.05f + (m_particle_count[m_touches_allowed - m_touches] / 70.0f), .05f);
 			for (int i = 0; i < m_particle_count[m_touches_allowed - m_touches]; i++)
 			{
-				GameObject magic = GameManager.Instance.m_dust_pool.getObject();
-				magic.transform.position = new Vector3(
+				GameObject dust_particle = GameManager.Instance.m_dust_pool.getObject();
+				dust_particle.transform.position = new Vector3(
 				transform.position.x + (UnityEngine.Random.value - 0.5f) * transform.localScale.x / 2,
 				transform.position.y + UnityEngine.Random.value * transform.localScale.y / 4,
 				transform.position.z);
-				magic.SetActive(true);
+				dust_particle.SetActive(true);
 				float scale = m_min_particle_scale + UnityEngine.Random.value * (m_max_particle_scale - m_min_particle_scale);
-				magic.transform.localScale = new Vector3(scale, scale, 1);
+				dust_particle.transform.localScale = new Vector3(scale, scale, 1);
 			}
 		}
 	}

@@ -94,23 +94,23 @@ public class CrushingPlatformController : PlatformController
 	{
 		ShakeyCam.Instance.shake(m_impact_length, .1f);
 
-		GameObject magic = GameManager.Instance.m_dust_pool.getObject();
+		GameObject dust_particle = GameManager.Instance.m_dust_pool.getObject();
 		float scale = m_min_particle_scale + UnityEngine.Random.value * (m_max_particle_scale - m_min_particle_scale);
-		magic.transform.position = new Vector3(
+		dust_particle.transform.position = new Vector3(
 		transform.position.x + transform.localScale.x / 2,
 		transform.position.y + transform.localScale.y / 4,
 		transform.position.z);
-		magic.SetActive(true);
-		magic.transform.localRotation = Quaternion.AngleAxis(-90, Vector3.forward);
-		magic.transform.localScale = new Vector3(scale, scale, 1);
-		magic = GameManager.Instance.m_dust_pool.getObject();
-		magic.transform.position = new Vector3(
+		dust_particle.SetActive(true);
+		dust_particle.transform.localRotation = Quaternion.AngleAxis(-90, Vector3.forward);
+		dust_particle.transform.localScale = new Vector3(scale, scale, 1);
+		dust_particle = GameManager.Instance.m_dust_pool.getObject();
+		dust_particle.transform.position = new Vector3(
 		transform.position.x - transform.localScale.x / 2,
 		transform.position.y + transform.localScale.y / 4,
 		transform.position.z);
-		magic.SetActive(true);
-		magic.transform.localRotation = Quaternion.AngleAxis(90, Vector3.forward);
-		magic.transform.localScale = new Vector3(scale, scale, 1);
+		dust_particle.SetActive(true);
+		dust_particle.transform.localRotation = Quaternion.AngleAxis(90, Vector3.forward);
+		dust_particle.transform.localScale = new Vector3(scale, scale, 1);
 	}
 
 	protected override void OnCollisionEnter2D(Collision2D other)

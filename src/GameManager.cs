@@ -328,11 +328,11 @@ public class GameManager : GameControllerBase
 		//enough to cover the left side of the screen
 		float x_pos = -platform_controller.getRendererBounds().extents.x;
 		float y_off =  m_spawn_y_offset;
-		NordeVex.Encryption.ProtectedInt sc = 100;
+		NordeVex.Encryption.ProtectedInt scarab_countdown = 100;
 		int temp_count = -m_spawn_count;
 		while (x_pos > -m_half_screen.x)
 		{
-			GameObject platform_object2 = m_current_zone.spawnMapElement(temp_count, ref y_off, ref sc);
+			GameObject platform_object2 = m_current_zone.spawnMapElement(temp_count, ref y_off, ref scarab_countdown);
 			PoolableMapObjectController platform_controller2 = platform_object2.GetComponent<PoolableMapObjectController>();
 			x_pos -= platform_controller2.getRendererBounds().extents.x;
 			platform_object2.transform.position = new Vector3(x_pos, m_spawn_line.y, 0f);

@@ -120,16 +120,16 @@ public class PlayerController : GameStateListener {
 
         m_time_since_landing = m_land_time;
 
-        string[] body_problem = System.Enum.GetNames(typeof(BodyEnum));
-        m_body_sprites = new Sprite[body_problem.Length][];
-        m_limb_sprites = new Sprite[body_problem.Length][];
-        for (int i = 0; i < body_problem.Length; i++) {
-            if (body_problem[i].Split('_').Length > 1) {
-                m_body_sprites[i] = Resources.LoadAll<Sprite>(body_problem[i].Split('_')[0].ToLower() + "_body_" + body_problem[i].Split('_')[1].ToLower());
-                m_limb_sprites[i] = Resources.LoadAll<Sprite>(body_problem[i].Split('_')[0].ToLower() + "_limbs_" + body_problem[i].Split('_')[1].ToLower());
+        string[] body_names = System.Enum.GetNames(typeof(BodyEnum));
+        m_body_sprites = new Sprite[body_names.Length][];
+        m_limb_sprites = new Sprite[body_names.Length][];
+        for (int i = 0; i < body_names.Length; i++) {
+            if (body_names[i].Split('_').Length > 1) {
+                m_body_sprites[i] = Resources.LoadAll<Sprite>(body_names[i].Split('_')[0].ToLower() + "_body_" + body_names[i].Split('_')[1].ToLower());
+                m_limb_sprites[i] = Resources.LoadAll<Sprite>(body_names[i].Split('_')[0].ToLower() + "_limbs_" + body_names[i].Split('_')[1].ToLower());
             } else {
-                m_body_sprites[i] = Resources.LoadAll<Sprite>(body_problem[i].ToLower() + "_body");
-                m_limb_sprites[i] = Resources.LoadAll<Sprite>(body_problem[i].ToLower() + "_limbs");
+                m_body_sprites[i] = Resources.LoadAll<Sprite>(body_names[i].ToLower() + "_body");
+                m_limb_sprites[i] = Resources.LoadAll<Sprite>(body_names[i].ToLower() + "_limbs");
             }
         }
 

@@ -62,11 +62,11 @@ public abstract class Zone {
 
         float new_y_offset = calculateVariedYOffset(y_offset);
 
-        Vector2 z = getJumpLimitations(new_y_offset - y_offset);
+        Vector2 width_limits = getJumpLimitations(new_y_offset - y_offset);
         y_offset = new_y_offset;
 
-        PoolableMapObjectController pmoc = spawned.GetComponent<PoolableMapObjectController>();
-        pmoc.generate(spawn_count, y_offset, z.x, z.y);
+        PoolableMapObjectController controller = spawned.GetComponent<PoolableMapObjectController>();
+        controller.generate(spawn_count, y_offset, width_limits.x, width_limits.y);
 
         return spawned;
     }
@@ -127,15 +127,15 @@ public abstract class Zone {
     }
 
     protected Vector2 getJumpLimitations(float y_offset_difference) {
-        float jump_elevation = 2.5f;
+        float horizontal_velocity = 2.5f;
         float initial_velocity_y = 5.1f;
         float gravity = -9.8f;
         float horizontal_error = 0.55f;
 
-        float expected_frames = jump_elevation * (-initial_velocity_y - Mathf.Sqrt(initial_velocity_y * initial_velocity_y - 2 * gravity * -y_offset_difference)) / gravity;
-        float min_z_offset = expected_frames - (-2 * initial_velocity_y) / gravity * jump_elevation + horizontal_error;
+        float max_width = horizontal_velocity * (-initial_velocity_y - Mathf.Sqrt(initial_velocity_y * initial_velocity_y - 2 * gravity * -y_offset_difference)) / gravity;
+        float min_width = max_width - (-2 * initial_velocity_y) / gravity * horizontal_velocity + horizontal_error;
 
-        return new Vector2(min_z_offset, expected_frames);
+        return new Vector2(min_width, max_width);
     }
 
 }
