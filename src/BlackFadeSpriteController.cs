@@ -45,12 +45,12 @@ public class BlackFadeSpriteController : MonoBehaviour {
 			
 			// Set the fading amount. The fade function will range from 0 - FADE_DURATION, but the fade amount will range from 0.0f to 1.0f.
 			// Then we will just simply lerp the sprite's alpha channel based on the fade amount.
-			if ((bool)m_sprite_renderer) {
+			if (m_sprite_renderer) {
 				m_sprite_renderer.color = new Color (m_sprite_renderer.color.r, m_sprite_renderer.color.g, m_sprite_renderer.color.b, m_alpha_min + (m_alpha_max - m_alpha_min) * fade_amount);
 			}
 			
 			// Do the same for the particle system
-			if ((bool)particleSystem){
+			if (particleSystem){
 				particleSystem.startColor = new Color(particleSystem.startColor.r, particleSystem.startColor.g, particleSystem.startColor.b, m_alpha_min + (m_alpha_max - m_alpha_min) * fade_amount);
 			}
 		}

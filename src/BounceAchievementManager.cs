@@ -179,8 +179,7 @@ public class BounceAchievementManager : GameStateListener {
 		Encryption.WriteEncrypted(PREFS_ACHIEVEMENT_HIGH_COMBO_COMPLETE, m_high_combo_complete.ToString());
 		Encryption.WriteEncrypted(PREFS_ACHIEVEMENT_HAT_COMPLETE, m_hat_complete.ToString());
 		Encryption.WriteEncrypted(PREFS_ACHIEVEMENT_HIGH_DEATHS_COMPLETE, m_high_deaths_complete.ToString());
-		// The cast turns the ProtectedInt into a plain int, so the stored text is the number.
-		Encryption.WriteEncrypted(PREFS_ACHIEVEMENT_HIGH_DEATHS_VALUE, ((int)m_high_deaths_value).ToString());
+		Encryption.WriteEncrypted(PREFS_ACHIEVEMENT_HIGH_DEATHS_VALUE, m_high_deaths_value.ToString());
 		Encryption.WriteEncrypted(PREFS_ACHIEVEMENT_BURNED_COMPLETE, m_burned_complete.ToString());
 		Encryption.WriteEncrypted(PREFS_ACHIEVEMENT_ROOF_COMPLETE, m_roof_complete.ToString());
 	}

@@ -59,8 +59,7 @@ public class CollectableGem : BouncePoolableObject
             }
 
             float t = m_current_time / m_lerp_time;
-            Vector3 c = m_control_position;
-            Vector3 point = (1 - t) * (1 - t) * m_start_position + 2 * t * (1 - t) * c + t * t * m_end_position;
+            Vector3 point = (1 - t) * (1 - t) * m_start_position + 2 * t * (1 - t) * m_control_position + t * t * m_end_position;
             transform.position = Camera.main.ViewportToWorldPoint(point);
 
             GameManager.Instance.m_player_collect_gem_particle_system.transform.position = transform.position;

@@ -194,8 +194,7 @@ public class CrushingPlatformController : PlatformController
 
 	public override void setMoving(bool is_moving)
 	{
-		is_moving = true;
-		base.setMoving(is_moving);
+		base.setMoving(true);
 		m_retracting = !m_moving;
 		m_impact_timer = 0;
 	}

@@ -68,8 +68,7 @@ public class TutorialController : MonoBehaviour
 
 	private static class Tuple {
 		public static Tuple<T1, T2> New<T1, T2>(T1 first, T2 second) {
-			var tuple = new Tuple<T1, T2>(first, second);
-			return tuple;
+			return new Tuple<T1, T2>(first, second);
 		}
 	}
 
