@@ -84,7 +84,7 @@ public class PlayerController : GameStateListener {
     public AudioClip m_player_splat_clip;
     public bool DisablePlayerInput { get; set; }
 
-    public AbilityEnum m_ability = 0;
+    public AbilityEnum m_ability = AbilityEnum.NONE;
     private float m_dash_time = 0;
     public float m_dash_velocity = 7;
     public float m_dash_length = 0.3f;
@@ -202,7 +202,7 @@ public class PlayerController : GameStateListener {
             m_touchdown_pos = new Vector3(m_last_touched_platform.transform.position.x, m_touchdown_pos.y, m_touchdown_pos.z);
         transform.position = m_touchdown_pos + Vector3.up * 1.276f;
         m_animator.SetBool(ANIMATOR_RESET_TRIGGER, true);
-        StartCoroutine(delayRespawnStart(1f));
+        StartCoroutine(delayRespawnStart(GameManager.RESPAWN_TIME));
 
         m_resetting = true;
         m_reset_time = 0;

@@ -31,7 +31,7 @@ public class RateManager : MonoBehaviour
 	private static readonly String RATE = "RateSelection";
 	private static readonly String LAST_PROMPT = "LastRatePrompt";
 
-	private static readonly long HOUR = 60L * 60L * 10000000L;
+	private static readonly long HOUR = 60L * 60L * TimeSpan.TicksPerSecond;
 	private static readonly long DAY = 24L * HOUR;
 	private static readonly long WEEK = 7L * DAY;
 

@@ -77,7 +77,7 @@ public class TutorialController : MonoBehaviour
 		m_state = TutorialControllerState.PREINIT;
 		m_tutorial_index = 0;
 
-		if (Encryption.ReadEncrypted<int> ("BEST_SCORE", 0) < m_highscore_required_to_disable) {
+		if (Encryption.ReadEncrypted<int> (GameManager.PREFS_BEST_SCORE, 0) < m_highscore_required_to_disable) {
 			tutorials.Add (new Tuple<TutorialAction, TutorialAction> (delegate {
 				BlackFadeSpriteController.lightsOff();
 
