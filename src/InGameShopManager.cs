@@ -191,7 +191,7 @@ public class InGameShopManager : MonoBehaviour
 
     public void previousItem()
     {
-		m_current_index = ((m_current_index + -1 + m_shop_items.Count) % m_shop_items.Count);
+		m_current_index = ((m_current_index - 1 + m_shop_items.Count) % m_shop_items.Count);
         updateStoreFrontView();
     }
     
