@@ -41,8 +41,6 @@ namespace NordeVex.Ads
 
         public bool show(string reward_id = null, Action<RewardInterstitialOutcome, string> reward_callback = null)
         {
-            bool success = false;
-
             m_reward_callback = null;
             if (reward_callback != null)
             {
@@ -54,9 +52,7 @@ namespace NordeVex.Ads
                 reward_id = m_rewards != null && m_rewards.Length > 0 ? m_rewards[UnityEngine.Random.Range(0, m_rewards.Length)] : null;
             }
 
-            success = m_interstitial.show(reward_id);
-
-            return success;
+            return m_interstitial.show(reward_id);
         }
 
         protected void giveItemOnClose(RewardInterstitialOutcome outcome, string reward_id)

@@ -102,7 +102,7 @@ public class AdmobBanner : IBannerAd {
 		// In debug mode the request lists test devices.
 		if (IBannerAd.m_is_debug) {
 			reqBuilder.AddTestDevice (TEST_DEVICE_ID);
-			reqBuilder.AddTestDevice("SIMULATOR");
+			reqBuilder.AddTestDevice(AdRequest.TestDeviceSimulator);
 			reqBuilder.AddTestDevice("test");
 		}
 		
@@ -127,25 +127,23 @@ public class AdmobBanner : IBannerAd {
 	
 	protected override void hookupCallbacks ()
 	{
-		m_banner.AdLoaded += new System.EventHandler<System.EventArgs>(this.onAdLoaded);
-		m_banner.AdFailedToLoad += new System.EventHandler<AdFailedToLoadEventArgs>(this.onAdFailedToLoad);
-		m_banner.AdOpened += new System.EventHandler<System.EventArgs>(this.onAdOpened);
-		m_banner.AdClosing += new System.EventHandler<System.EventArgs>(this.onAdClosing);
-		m_banner.AdClosed += new System.EventHandler<System.EventArgs>(this.onAdClosed);
-		m_banner.AdLeftApplication += new System.EventHandler<System.EventArgs>(this.onAdLeftApplication);
+		m_banner.AdLoaded += onAdLoaded;
+		m_banner.AdFailedToLoad += onAdFailedToLoad;
+		m_banner.AdOpened += onAdOpened;
+		m_banner.AdClosing += onAdClosing;
+		m_banner.AdClosed += onAdClosed;
+		m_banner.AdLeftApplication += onAdLeftApplication;
 	}
 	
 	protected override void unhookCallbacks ()
 	{
-		// Removing new delegate instances works because delegate equality compares target and
-		// method.
 		if (this.IsValid) {
-			m_banner.AdLoaded -= new System.EventHandler<System.EventArgs>(this.onAdLoaded);
-			m_banner.AdFailedToLoad -= new System.EventHandler<AdFailedToLoadEventArgs>(this.onAdFailedToLoad);
-			m_banner.AdOpened -= new System.EventHandler<System.EventArgs>(this.onAdOpened);
-			m_banner.AdClosing -= new System.EventHandler<System.EventArgs>(this.onAdClosing);
-			m_banner.AdClosed -= new System.EventHandler<System.EventArgs>(this.onAdClosed);
-			m_banner.AdLeftApplication -= new System.EventHandler<System.EventArgs>(this.onAdLeftApplication);
+			m_banner.AdLoaded -= onAdLoaded;
+			m_banner.AdFailedToLoad -= onAdFailedToLoad;
+			m_banner.AdOpened -= onAdOpened;
+			m_banner.AdClosing -= onAdClosing;
+			m_banner.AdClosed -= onAdClosed;
+			m_banner.AdLeftApplication -= onAdLeftApplication;
 		}
 	}
 	

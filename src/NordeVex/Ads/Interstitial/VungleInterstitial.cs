@@ -155,7 +155,6 @@ namespace NordeVex.Ads.Interstitial {
 			}
 
 			m_reward_item_id = null;
-			outcome = RewardInterstitialOutcome.FAILURE;
 		}
 	}
 }
