@@ -127,14 +127,12 @@ namespace NordeVex.Encryption {
 			PlayerPrefs.SetString(getStringKey(key), value);
 		}
 
-		private static byte[] StringToByteArray(string hex) {
-			return Convert.FromBase64String(hex);
+		private static byte[] StringToByteArray(string base64) {
+			return Convert.FromBase64String(base64);
 		}
 
 		private static string ByteArrayToString(byte[] ba) {
-			
-			string hex = Convert.ToBase64String(ba);
-			return hex;
+			return Convert.ToBase64String(ba);
 		}
 
 		private static byte[] EncryptStringToBytes(string plainText, byte[] Key, byte[] IV){

@@ -270,7 +270,7 @@ namespace NordeVex.Encryption
 		
         public decimal ToDecimal (IFormatProvider provider)
         {
-            return (decimal)getValue();
+            return getValue();
         }
 		
         public double ToDouble (IFormatProvider provider)
@@ -517,7 +517,7 @@ namespace NordeVex.Encryption
 		//single
 		public static implicit operator ProtectedInt(char val)
 		{
-			return new ProtectedInt((int)val, default(int));
+			return new ProtectedInt(val, default(int));
 		}
 		
 		public static explicit operator char(ProtectedInt val)
@@ -528,7 +528,7 @@ namespace NordeVex.Encryption
 		//single
 		public static implicit operator ProtectedInt(short val)
 		{
-			return new ProtectedInt((int)val, default(int));
+			return new ProtectedInt(val, default(int));
 		}
 		
 		public static explicit operator short(ProtectedInt val)
